@@ -12,10 +12,11 @@ using Shared.Source.App.AssetAllocation.AllFundsList.Filter;
 using Shared.Source.App.AssetAllocation.AllFundsList.Filter.Chips;
 using Shared.Source.App.Base;
 using Shared.Source.GraphQL.AppModels;
-using Shared.Source.GraphQL.AppModels.AllInvestmentsModel;
+using static Shared.Source.GraphQL.AppModels.AllInvestmentsModel;
 using Shared.Source.Util;
 using Shared.Source.Util.DevelopmentFeatureFlags;
 using Shared.Source.Util.Extensions;
+using Investment = Shared.Source.App.AssetAllocation.AllFundsList.Investment;
 
 
 namespace Shared.Source.App.AssetAllocation

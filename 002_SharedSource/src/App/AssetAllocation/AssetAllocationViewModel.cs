@@ -100,7 +100,7 @@ namespace Shared.Source.App.AssetAllocation
 				_analytics.FireEvent(AnalyticsEvent.TrayPlanning);
 				if (showRetirementOutlook)
 				{
-					FireNavEvent(NavigationDestinations.OutlookSalaryGate);
+					FireNavEvent(NavigationDestinations.RetirementOutlookSalaryGate);
 
 				}
 				else

@@ -12,10 +12,10 @@ using Shared.Source.App.AssetAllocation.List;
 using Shared.Source.App.Base;
 using Shared.Source.App.Transaction;
 using Shared.Source.Enums;
-using Shared.Source.GraphQL.AppModels.AssetAllocationsModel;
+using static Shared.Source.GraphQL.AppModels.AssetAllocationsModel;
 
-using Shared.Source.GraphQL.AppModels.DashboardModel;
-using Shared.Source.GraphQL.AppModels.FundDetailsModel;
+using static Shared.Source.GraphQL.AppModels.DashboardModel;
+using static Shared.Source.GraphQL.AppModels.FundDetailsModel;
 using Shared.Source.Util;
 using Shared.Source.Util.DevelopmentFeatureFlags;
 using Shared.Source.Util.Extensions;
@@ -24,6 +24,8 @@ using Shared.Source.Util.Extensions;
 
 using FundPerformanceClass = Shared.Source.GraphQL.AppModels.FundDetailsModel.FundPerformanceClass;
 using AssetTopCategory = Shared.Source.App.AssetAllocation.List.AssetTopCategory;
+using FundType = Shared.Source.GraphQL.AppModels.FundDetailsModel.FundType;
+using Plan = Shared.Source.GraphQL.AppModels.DashboardModel.Plan;
 
 namespace Shared.Source.App.AssetAllocation
 {
@@ -177,7 +179,7 @@ namespace Shared.Source.App.AssetAllocation
         {
             if (_factSheetOrFundInfoUri == null) return;
             var analyticsEvent = isDalviTec ? AnalyticsEvent.FundMutualFundInfo : AnalyticsEvent.FundModelFundinfo;
-            AnalyticsController.FireEvent(analyticsEvent);
+            _analytics.FireEvent(analyticsEvent);
             _navigateToUrl.OnNext(_factSheetOrFundInfoUri);
         }
 
@@ -193,13 +195,13 @@ namespace Shared.Source.App.AssetAllocation
                 if (_prospectusUri != null)
                 {
                     _navigateToUrl.OnNext(_prospectusUri);
-                    AnalyticsController.FireEvent(AnalyticsEvent.FundModelProspectus);
+                    _analytics.FireEvent(AnalyticsEvent.FundModelProspectus);
                 }
             }
             else if (!string.IsNullOrEmpty(_disclaimerHtml))
             {
                 _showMutualDislaimerPopover.OnNext(_disclaimerHtml);
-                AnalyticsController.FireEvent(AnalyticsEvent.FundMutualPerformanceDisclosuresLink);
+                _analytics.FireEvent(AnalyticsEvent.FundMutualPerformanceDisclosuresLink);
             }
         }
 
@@ -209,7 +211,7 @@ namespace Shared.Source.App.AssetAllocation
             // otherwise the press is ignored.
             if (DevelopmentFeatureFlags.IsEnabled(FeatureFlag.FundDetailsModelMakeupButton))
             {
-                AnalyticsController.FireEvent(AnalyticsEvent.FundModelInvestments);
+                _analytics.FireEvent(AnalyticsEvent.FundModelInvestments);
                 FireNavEvent(NavigationDestinations.ModelMakeupList, _fundId);
             }
 
@@ -218,7 +220,7 @@ namespace Shared.Source.App.AssetAllocation
         private void HandleMorningStarButtonPressedAction()
         {
             _showMorningStarPopover.OnNext(HtmlStrings.MorningStart_Popover);
-            AnalyticsController.FireEvent(AnalyticsEvent.MyInvestmentsMorningstarLink);
+            _analytics.FireEvent(AnalyticsEvent.MyInvestmentsMorningstarLink);
         }
 
         private void HandleExpenseRatioButtonPressedAction()

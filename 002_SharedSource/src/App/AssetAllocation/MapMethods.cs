@@ -1,18 +1,20 @@
 using Shared.Resources.Localization;
 using Shared.Source.App.AssetAllocation.List;
 using Shared.Source.App.Base;
-using Shared.Source.GraphQL.AppModels.AssetAllocationsModel;
+using static Shared.Source.GraphQL.AppModels.AssetAllocationsModel;
 using Shared.Source.Util.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
-using Shared.Source.GraphQL.AppModels.AllInvestmentsModel;
+using static Shared.Source.GraphQL.AppModels.AllInvestmentsModel;
 using static Shared.Source.App.AssetAllocation.FundDetailsViewModel;
 using Fund = Shared.Source.App.AssetAllocation.List.Asset;
 using Plan = Shared.Source.GraphQL.AppModels.AssetAllocationsModel.Plan;
 using TopCategory = Shared.Source.App.AssetAllocation.List.AssetTopCategory;
 using AssetTopCategory = Shared.Source.GraphQL.AppModels.AssetAllocationsModel.AssetTopCategory;
+using FundType = Shared.Source.GraphQL.AppModels.AssetAllocationsModel.FundType;
+using SubAssetCategory = Shared.Source.GraphQL.AppModels.AssetAllocationsModel.SubAssetCategory;
 namespace Shared.Source.App.AssetAllocation
 {
     public static class MapMethods
@@ -132,7 +134,7 @@ namespace Shared.Source.App.AssetAllocation
             };
         }
 
-        public static TopCategory.Color MapApiDataToTopCategoryColor(AssetTopCategory category)
+        public static TopCategory.Color MapApiDataToTopCategoryColor(this AssetTopCategory category)
         {
             switch (category)
             {
@@ -164,7 +166,7 @@ namespace Shared.Source.App.AssetAllocation
             }
         }
 
-        public static string MapApiDataToTopCategoryLongName(AssetTopCategory category)
+        public static string MapApiDataToTopCategoryLongName(this AssetTopCategory category)
         {
             switch (category)
             {
@@ -196,7 +198,7 @@ namespace Shared.Source.App.AssetAllocation
             }
         }
 
-        public static string MapApiDataToTopCategoryShortName(AssetTopCategory category)
+        public static string MapApiDataToTopCategoryShortName(this AssetTopCategory category)
         {
             switch (category)
             {
@@ -457,7 +459,7 @@ namespace Shared.Source.App.AssetAllocation
         }
 
         public static string MapApiDataToTopCategorySectionHeaderAssessibilityLabel(
-            AssetTopCategory category,
+            this AssetTopCategory category,
             decimal balance)
         {
             return string.Format(
@@ -539,7 +541,7 @@ namespace Shared.Source.App.AssetAllocation
         /// whose capital preservation member is spelled CapitalPreservation. Keep both overloads in
         /// step when strings change.
         /// </summary>
-        public static string MapApiDataToTopCategoryLongName(Shared.Source.GraphQL.AppModels.FundDetailsModel.AssetTopCategory category)
+        public static string MapApiDataToTopCategoryLongName(this Shared.Source.GraphQL.AppModels.FundDetailsModel.AssetTopCategory category)
         {
             switch (category)
             {
@@ -602,7 +604,7 @@ namespace Shared.Source.App.AssetAllocation
         }
 
         public static string MapApiDataToSubCategoryName(
-            Shared.Source.GraphQL.AppModels.FundDetailsModel.SubAssetCategory subFundSubAssetCategory)
+            this Shared.Source.GraphQL.AppModels.FundDetailsModel.SubAssetCategory subFundSubAssetCategory)
         {
             switch (subFundSubAssetCategory)
             {
@@ -698,7 +700,7 @@ namespace Shared.Source.App.AssetAllocation
         /// The colours must match the asset-allocation overload so the same category looks the same
         /// on every screen.
         /// </summary>
-        public static TopCategory.Color MapApiDataToTopCategoryColor(Shared.Source.GraphQL.AppModels.FundDetailsModel.AssetTopCategory category)
+        public static TopCategory.Color MapApiDataToTopCategoryColor(this Shared.Source.GraphQL.AppModels.FundDetailsModel.AssetTopCategory category)
         {
             switch (category)
             {

@@ -119,7 +119,7 @@ namespace Shared.Source.App.Base
 		{
 			_analytics.FireEvent(AnalyticsEvent.TrayPlanning);
 			if (_retirementOutlookIsAvailable)
-				FireNavEvent(NavigationDestinations.OutlookSalaryGate);
+				FireNavEvent(NavigationDestinations.RetirementOutlookSalaryGate);
 			else
 				FireNavEvent(NavigationDestinations.FinancialLiteracy);
 		}

@@ -265,7 +265,7 @@ namespace Shared.Source.App.Login
     public void HandleRememberMeChanged(bool shouldRemember)
     {
       _userAccess.SetShouldRememberUsername(shouldRemember);
-      var switchStatusParameterValue = shouldRemember ? EventParameter.Value.On : EventParameter.Value.Off;
+      var switchStatusParameterValue = shouldRemember ? EventParameter.Value.Enabled : EventParameter.Value.Disabled;
       _analytics.FireEvent(AnalyticsEvent.LoginRememberMeSwitch, EventParameter.Name.SwitchStatus, switchStatusParameterValue, EventParameter.Type.Value);
     }
 
@@ -411,9 +411,9 @@ namespace Shared.Source.App.Login
       };
       var secondaryButtonAction = error switch
       {
-        BiometricsException.ExceptionType.TooManyAttemptsTemporary => (Action) (() =>
+        BiometricsException.ExceptionType.TooManyAttemptsTemporary => (System.Action) (() =>
           _analytics.FireEvent(AnalyticsEvent.LoginErrorBiometricScannerTimeout)),
-        BiometricsException.ExceptionType.TooManyAttemptsPermanent => (Action) (() =>
+        BiometricsException.ExceptionType.TooManyAttemptsPermanent => (System.Action) (() =>
           _analytics.FireEvent(AnalyticsEvent.LoginErrorBiometricScannerLocked)),
         _ => null,
       };

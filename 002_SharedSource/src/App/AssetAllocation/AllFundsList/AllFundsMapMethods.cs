@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using Shared.Source.App.AssetAllocation.AllFundsList.Filter;
-using Shared.Source.App.AssetAllocation.List.AssetTopCategory;
+using static Shared.Source.App.AssetAllocation.List.AssetTopCategory;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
-using Shared.Source.GraphQL.AppModels.AllInvestmentsModel;
-using Shared.Source.Analytics.EventParameter;
+using static Shared.Source.GraphQL.AppModels.AllInvestmentsModel;
+using static Shared.Source.Analytics.EventParameter;
 using static Shared.Source.App.AssetAllocation.List.AssetTopCategory.Color;
 
 namespace Shared.Source.App.AssetAllocation.AllFundsList 

@@ -1,4 +1,4 @@
-using Shared.Source.App.AssetAllocation.List.AssetTopCategory;
+using static Shared.Source.App.AssetAllocation.List.AssetTopCategory;
 using Shared.Source.GraphQL.AppModels;
 using System;
 using Shared.Source.Util;

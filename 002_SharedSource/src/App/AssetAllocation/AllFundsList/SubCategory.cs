@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Shared.Resources.Localization;
-using Shared.Source.App.AssetAllocation.List.AssetTopCategory;
+using static Shared.Source.App.AssetAllocation.List.AssetTopCategory;
 using Shared.Source.GraphQL.AppModels;
 using Shared.Source.Util;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Subjects;
 using Shared.Resources.Localization;
-using Shared.Source.App.AssetAllocation.List.AssetTopCategory;
+using static Shared.Source.App.AssetAllocation.List.AssetTopCategory;
 using Shared.Source.GraphQL.AppModels;
 using Shared.Source.Util;
 

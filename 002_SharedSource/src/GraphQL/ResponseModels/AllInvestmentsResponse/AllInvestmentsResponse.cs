@@ -1,5 +1,7 @@
 using Shared.Source.Api.Support;
 using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
 
 namespace Shared.Source.GraphQL.ResponseModels.AllInvestmentsResponse
 {
@@ -23,4 +25,74 @@ namespace Shared.Source.GraphQL.ResponseModels.AllInvestmentsResponse
     /// </summary>
     [JsonConverter(typeof(EnumConverter), "Unclassified")]
     public enum SubAssetCategory { Annuity, Brokerageaccount, Companystock, Globalstock, Highyieldbond, Inflationprotectedbond, Insurance, Internationalbond, Internationalstock, Moneymarket, Nontraditionalequity, Other, Regionalstock, Sectorstock, Stablevalue, Targetdate, Targetrisk, Unclassified, Usbond, Usstock }
+
+    [JsonConverter(typeof(EnumConverter), "Other")]
+    public enum AssetTopCategory { Balanced, Bond, Capitalpreservation, Other, Stock }
+
+    public class AllInvestmentsResponse
+    {
+        public AllInvestmentsData Data { get; set; }
+    }
+
+    public class AllInvestmentsData
+    {
+        public EmployeeConnection Plans { get; set; }
+    }
+
+    public class EmployeeConnection
+    {
+        public List<Employee> Nodes { get; set; }
+    }
+
+    /// <summary>
+    /// The member's account in one plan.
+    /// </summary>
+    public class Employee
+    {
+        public long IId { get; set; }
+        public InvestmentOptions InvestmentOptions { get; set; }
+    }
+
+    public class InvestmentOptions
+    {
+        public string[] AvailableInvestmentsPerformanceDisclaimers { get; set; }
+        public List<InvestmentsByTopCategory> AvailableInvestmentsByTopCategories { get; set; }
+    }
+
+    public class InvestmentsByTopCategory
+    {
+        public AssetTopCategory AssetTopCategory { get; set; }
+        public List<InvestmentsBySubCategory> InvestmentsBySubCategories { get; set; }
+    }
+
+    public class InvestmentsBySubCategory
+    {
+        public SubAssetCategory AssetSubCategory { get; set; }
+        public List<IInvestment> Investments { get; set; }
+    }
+
+    /// <summary>
+    /// Named after the API's investment interface; a class so that it can be deserialized.
+    /// </summary>
+    public class IInvestment
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+        public decimal? ExpenseRatio { get; set; }
+        public DateTime? InceptionDate { get; set; }
+        public MorningstarRating? MorningstarRating { get; set; }
+        public string MorningstarSecondaryBenchmark { get; set; }
+        public InvestmentPerformanceSummary Performance { get; set; }
+        public FundType? Type { get; set; }
+    }
+
+    public class InvestmentPerformanceSummary
+    {
+        public DateTime? AsOfDate { get; set; }
+        public decimal? FiveYearsPercentage { get; set; }
+        public decimal? OneYearPercentage { get; set; }
+        public decimal? SinceInceptionPercentage { get; set; }
+        public decimal? TenYearsPercentage { get; set; }
+        public decimal? YearToDatePercentage { get; set; }
+    }
 }

@@ -1,5 +1,6 @@
 using Shared.Source.Api.Support;
 using Newtonsoft.Json;
+using System.Collections.Generic;
 
 namespace Shared.Source.GraphQL.ResponseModels.DashboardResponse
 {
@@ -28,4 +29,32 @@ namespace Shared.Source.GraphQL.ResponseModels.DashboardResponse
     /// </summary>
     [JsonConverter(typeof(EnumConverter))]
     public enum DeferralTaxType { Aftertax, Pretax, Roth, Unknown }
+
+    public class DashboardResponse
+    {
+        public DashboardData Data { get; set; }
+    }
+
+    public class DashboardData
+    {
+        public EmployeeConnection Plans { get; set; }
+    }
+
+    public class EmployeeConnection
+    {
+        public List<Employee> Nodes { get; set; }
+    }
+
+    /// <summary>
+    /// The member's account in one plan: its brand, its conversion state, the cards its dashboard
+    /// shows and the plan's fund disclaimer (HTML).
+    /// </summary>
+    public class Employee
+    {
+        public long IId { get; set; }
+        public bool PlanIsInConversion { get; set; }
+        public BrandIdentifier BrandIdentifier { get; set; }
+        public List<DashboardCardEnum> DashboardCards { get; set; }
+        public string FundDisclaimer { get; set; }
+    }
 }

@@ -1,5 +1,6 @@
 using Shared.Source.Api.Support;
 using Newtonsoft.Json;
+using System.Collections.Generic;
 using Shared.Source.GraphQL.ResponseModels.SavingsRateValidateDataResponse;
 
 namespace Shared.Source.GraphQL.ResponseModels.SavingsRateResponse
@@ -12,4 +13,32 @@ namespace Shared.Source.GraphQL.ResponseModels.SavingsRateResponse
 
     [JsonConverter(typeof(EnumConverter))]
     public enum DeferralType { Dollar, Percent }
+
+    public class SavingsRateResponse
+    {
+        public SavingsRateData Data { get; set; }
+    }
+
+    public class SavingsRateData
+    {
+        public EmployeeConnection Plans { get; set; }
+    }
+
+    public class EmployeeConnection
+    {
+        public List<Employee> Nodes { get; set; }
+    }
+
+    public class Employee
+    {
+        public long IId { get; set; }
+        public List<Deferral> Deferrals { get; set; }
+    }
+
+    public class Deferral
+    {
+        public DeferralTaxType? TaxType { get; set; }
+        public decimal DollarAmount { get; set; }
+        public decimal PercentageAmount { get; set; }
+    }
 }

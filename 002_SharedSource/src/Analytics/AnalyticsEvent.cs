@@ -1,0 +1,36 @@
+namespace Shared.Source.Analytics
+{
+	public enum AnalyticsEvent
+	{
+		ApplyFilter,
+		FilterCancel,
+		ForceUpdateAppPromptSelection,
+		FundModelFundinfo,
+		FundModelInvestments,
+		FundModelProspectus,
+		FundMutualFundInfo,
+		FundMutualPerformanceDisclosuresLink,
+		LoginBiometric,
+		LoginBiometricEnrollmentSelection,
+		LoginBiometricTrigger,
+		LoginErrorAccountLocked,
+		LoginErrorBiometricInvalidToken,
+		LoginErrorBiometricScannerLocked,
+		LoginErrorBiometricScannerTimeout,
+		LoginErrorNoConnection,
+		LoginErrorOops,
+		LoginErrorServerTimeout,
+		LoginErrorUpdatingPlan,
+		LoginHelpLink,
+		LoginNeedHelp,
+		LoginRememberMeSwitch,
+		LoginUsername,
+		MyInvestmentsMorningstarLink,
+		ScreenDashboardErrorSorry,
+		ScreenLogin,
+		SignUpLink,
+		TrayDashboard,
+		TrayMyInvestments,
+		TrayPlanning
+	}
+}

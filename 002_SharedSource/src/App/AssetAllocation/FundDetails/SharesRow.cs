@@ -1,0 +1,7 @@
+namespace Shared.Source.App.AssetAllocation.FundDetails
+{
+	public class SharesRow : IFundDetailsListItem
+	{
+		public string SharesCount;
+	}
+}
