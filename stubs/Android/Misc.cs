@@ -1,0 +1,257 @@
+// Stand-in of the Android platform: Java.Lang, graphics, Uri, Bundle, text and HTML, the log, Xamarin.Essentials.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using AndroidStub;
+
+namespace Java.Lang
+{
+	public class Object : IDisposable
+	{
+		public Class Class => new(GetType());
+
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+		}
+	}
+
+	public sealed class Class : Object
+	{
+		readonly Type _type;
+
+		internal Class(Type type) => _type = type;
+
+		public string? CanonicalName => _type.FullName;
+		public string SimpleName => _type.Name;
+	}
+
+	public interface ICharSequence
+	{
+	}
+}
+
+namespace Android.Graphics
+{
+	public readonly struct Color
+	{
+		readonly int _argb;
+
+		public Color(int argb) => _argb = argb;
+
+		public static Color White => new(-1);
+		public static Color Transparent => new(0);
+
+		public int ToArgb() => _argb;
+	}
+
+	public class PorterDuff : Java.Lang.Object
+	{
+		public enum Mode { SrcAtop = 9 }
+	}
+}
+
+namespace Android.Graphics.Drawables
+{
+	/// <summary>
+	/// A blank placeholder: the device draws nothing.
+	/// </summary>
+	public class Drawable : Java.Lang.Object
+	{
+		public void SetColorFilter(Color color, PorterDuff.Mode mode)
+		{
+		}
+	}
+
+	public class ColorDrawable : Drawable
+	{
+		public ColorDrawable(Color color) => Color = color;
+
+		public Color Color { get; }
+	}
+}
+
+namespace Android.Net
+{
+	public class Uri : Java.Lang.Object
+	{
+		readonly string _text;
+
+		Uri(string text) => _text = text;
+
+		public static Uri Parse(string uriString) => new(uriString);
+
+		public override string ToString() => _text;
+	}
+}
+
+namespace Android.OS
+{
+	public class Bundle : Java.Lang.Object
+	{
+	}
+
+	public interface IBinder
+	{
+	}
+}
+
+namespace Android.Text
+{
+	public interface ISpanned : Java.Lang.ICharSequence
+	{
+	}
+
+	public class SpannableString : Java.Lang.Object, ISpanned
+	{
+		readonly string _text;
+
+		public SpannableString(string? source) => _text = source ?? "";
+
+		public override string ToString() => _text;
+	}
+
+	public enum FromHtmlOptions { ModeLegacy = 0, ModeCompact = 63 }
+
+	/// <summary>
+	/// Turns HTML into its displayed text: tags dropped, entities decoded, line and paragraph breaks kept.
+	/// </summary>
+	public class Html : Java.Lang.Object
+	{
+		public static ISpanned FromHtml(string source) => FromHtml(source, FromHtmlOptions.ModeLegacy);
+
+		public static ISpanned FromHtml(string source, FromHtmlOptions flags)
+		{
+			const RegexOptions ignoreCase = RegexOptions.IgnoreCase | RegexOptions.Singleline;
+			var text = Regex.Replace(source ?? "", @"<(style|script)\b.*?</\1>", "", ignoreCase);
+			text = Regex.Replace(text, @"\s+", " ");
+			text = Regex.Replace(text, @"<br\s*/?>", "\n", ignoreCase);
+			text = Regex.Replace(text, @"</(p|div|h[1-6]|ul|ol)>", "\n\n", ignoreCase);
+			text = Regex.Replace(text, @"<li\b[^>]*>", "\n• ", ignoreCase);
+			text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", ""));
+			text = Regex.Replace(Regex.Replace(text, " *\n *", "\n"), "\n{3,}", "\n\n");
+			return new SpannableString(text.Trim());
+		}
+	}
+
+	public class TextChangedEventArgs : EventArgs
+	{
+		public TextChangedEventArgs(System.Collections.Generic.IEnumerable<char>? text, int start, int before, int after)
+		{
+			Text = text;
+			Start = start;
+			BeforeCount = before;
+			AfterCount = after;
+		}
+
+		public System.Collections.Generic.IEnumerable<char>? Text { get; }
+		public int Start { get; }
+		public int BeforeCount { get; }
+		public int AfterCount { get; }
+	}
+}
+
+namespace Android.Text.Method
+{
+	public interface IMovementMethod
+	{
+	}
+
+	public class LinkMovementMethod : Java.Lang.Object, IMovementMethod
+	{
+		public static IMovementMethod Instance { get; } = new LinkMovementMethod();
+	}
+}
+
+namespace Android.Util
+{
+	/// <summary>
+	/// Writes "LEVEL/tag: message" lines to the device log.
+	/// </summary>
+	public static class Log
+	{
+		public static int Verbose(string tag, string msg) => Write("V", tag, msg);
+		public static int Debug(string tag, string msg) => Write("D", tag, msg);
+		public static int Info(string tag, string msg) => Write("I", tag, msg);
+		public static int Warn(string tag, string msg) => Write("W", tag, msg);
+		public static int Error(string tag, string msg) => Write("E", tag, msg);
+
+		static int Write(string level, string tag, string msg)
+		{
+			Platform.Log(level, tag, msg);
+			return msg?.Length ?? 0;
+		}
+	}
+
+	public interface IAttributeSet
+	{
+		string? GetAttributeValue(string? namespaceURI, string name);
+	}
+}
+
+namespace Xamarin.Essentials
+{
+	public static class MainThread
+	{
+		public static bool IsMainThread => Platform.Looper.IsMain;
+
+		/// <summary>
+		/// Runs the action at once on the main thread; from any other thread it is queued on the main looper.
+		/// </summary>
+		public static void BeginInvokeOnMainThread(System.Action action)
+		{
+			if (IsMainThread) action();
+			else Platform.Looper.Enqueue(action);
+		}
+	}
+
+	/// <summary>
+	/// Kept in memory for the run of the device; every boot is a fresh install.
+	/// </summary>
+	public static class Preferences
+	{
+		public static string? Get(string key, string? defaultValue) => Platform.Preferences.TryGetValue(key, out var v) ? v as string : defaultValue;
+		public static bool Get(string key, bool defaultValue) => Platform.Preferences.TryGetValue(key, out var v) && v is bool b ? b : defaultValue;
+		public static int Get(string key, int defaultValue) => Platform.Preferences.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+		public static void Set(string key, string? value) => Platform.Preferences[key] = value;
+		public static void Set(string key, bool value) => Platform.Preferences[key] = value;
+		public static void Set(string key, int value) => Platform.Preferences[key] = value;
+		public static bool ContainsKey(string key) => Platform.Preferences.ContainsKey(key);
+		public static void Remove(string key) => Platform.Preferences.Remove(key);
+		public static void Clear() => Platform.Preferences.Clear();
+	}
+
+	public static class SecureStorage
+	{
+		public static Task<string?> GetAsync(string key) => Task.FromResult(Platform.Secure.GetValueOrDefault(key) as string);
+
+		public static Task SetAsync(string key, string value)
+		{
+			Platform.Secure[key] = value;
+			return Task.CompletedTask;
+		}
+
+		public static bool Remove(string key) => Platform.Secure.Remove(key);
+
+		public static void RemoveAll() => Platform.Secure.Clear();
+	}
+
+	/// <summary>
+	/// Read from the app's AndroidManifest.xml when the device finds one beside its Resources folder.
+	/// </summary>
+	public static class AppInfo
+	{
+		public static string PackageName => Res.ManifestAttr("package") ?? Platform.AppAssembly?.GetName().Name ?? "";
+		public static string Name => Res.Text(Res.Manifest?.Elements().FirstOrDefault(e => e.Name.LocalName == "application") is { } a ? Res.Attr(a, "label") : null) ?? PackageName;
+		public static string VersionString => Res.ManifestAttr("versionName") ?? "1.0";
+		public static string BuildString => Res.ManifestAttr("versionCode") ?? "1";
+	}
+}

@@ -1,0 +1,362 @@
+// Stand-in of the Android platform: the view tree, the layout and menu inflaters, touch events.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.OS;
+using Android.Util;
+using Android.Views;
+using AndroidStub;
+
+namespace Android.Views
+{
+	public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+
+	public enum ImportantForAccessibility { Auto = 0, Yes = 1, No = 2, NoHideDescendants = 4 }
+
+	public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
+
+	public enum SoftInput { AdjustResize = 16, AdjustPan = 32 }
+
+	public class View : Java.Lang.Object
+	{
+		static readonly IBinder Token = new Binder();
+		IOnClickListener? _listener;
+
+		public View(Context context, IAttributeSet? attrs = null) => Context = context;
+
+		public Context Context { get; }
+		public int Id { get; set; } = -1;
+		public ViewGroup? Parent { get; internal set; }
+		public ViewStates Visibility { get; set; }
+		public bool Enabled { get; set; } = true;
+		public string? ContentDescription { get; set; }
+		public ImportantForAccessibility ImportantForAccessibility { get; set; }
+		public Drawable? Background { get; set; }
+		public int ScrollX { get; private set; }
+		public int Width => 0;
+		public int Height => 0;
+		public int PaddingStart => 0;
+		public int PaddingEnd => 0;
+		public IBinder WindowToken => Token;
+		public bool IsFocused => Platform.Focused == this;
+
+		public event EventHandler? Click;
+		public event EventHandler<FocusChangeEventArgs>? FocusChange;
+
+		internal virtual bool Clickable => _listener != null || Click != null;
+
+		public void SetOnClickListener(IOnClickListener? l) => _listener = l;
+
+		public virtual bool PerformClick()
+		{
+			_listener?.OnClick(this);
+			Click?.Invoke(this, EventArgs.Empty);
+			return _listener != null || Click != null;
+		}
+
+		/// <summary>
+		/// Queues the action on the main looper; it runs when the device runs its loop.
+		/// </summary>
+		public bool Post(System.Action action)
+		{
+			Platform.Looper.Enqueue(action);
+			return true;
+		}
+
+		public View? FindViewById(int id) => Find(id);
+
+		public T? FindViewById<T>(int id) where T : View => (T?)Find(id);
+
+		internal virtual View? Find(int id) => Id == id && id != -1 ? this : null;
+
+		public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
+
+		public bool PerformAccessibilityAction(global::Android.Views.Accessibility.Action action, Bundle? arguments) => true;
+
+		public virtual void ScrollTo(int x, int y) => ScrollX = x;
+
+		public bool RequestFocus()
+		{
+			if (IsFocused) return true;
+			var old = Platform.Focused;
+			Platform.Focused = this;
+			old?.OnFocus(false);
+			OnFocus(true);
+			return true;
+		}
+
+		public void ClearFocus()
+		{
+			if (!IsFocused) return;
+			Platform.Focused = null;
+			OnFocus(false);
+		}
+
+		internal virtual void OnFocus(bool hasFocus) => FocusChange?.Invoke(this, new FocusChangeEventArgs(hasFocus));
+
+		public virtual bool OnTouchEvent(MotionEvent e) => false;
+
+		public virtual bool DispatchTouchEvent(MotionEvent e) => OnTouchEvent(e);
+
+		/// <summary>
+		/// Lets the stand-in views read their XML attributes after inflation.
+		/// </summary>
+		internal virtual void Inflated(Func<string, string?> attr)
+		{
+		}
+
+		public interface IOnClickListener
+		{
+			void OnClick(View? v);
+		}
+
+		public class FocusChangeEventArgs : EventArgs
+		{
+			public FocusChangeEventArgs(bool hasFocus) => HasFocus = hasFocus;
+
+			public bool HasFocus { get; }
+		}
+
+		sealed class Binder : Java.Lang.Object, IBinder
+		{
+		}
+	}
+
+	public class ViewGroup : View
+	{
+		internal readonly List<View> Children = new();
+		internal bool HostsFragments;
+		bool _intercepting;
+
+		public ViewGroup(Context context, IAttributeSet? attrs = null) : base(context, attrs)
+		{
+		}
+
+		public int ChildCount => Children.Count;
+
+		public View? GetChildAt(int index) => index >= 0 && index < Children.Count ? Children[index] : null;
+
+		public virtual void AddView(View child)
+		{
+			if (child.Parent != null) throw new InvalidOperationException("IllegalStateException: The specified child already has a parent. You must call removeView() on the child's parent first.");
+			child.Parent = this;
+			Children.Add(child);
+		}
+
+		public virtual void RemoveView(View? view)
+		{
+			if (view != null && Children.Remove(view)) view.Parent = null;
+		}
+
+		public virtual void RemoveAllViews()
+		{
+			foreach (var child in Children) child.Parent = null;
+			Children.Clear();
+		}
+
+		public virtual bool OnInterceptTouchEvent(MotionEvent ev) => false;
+
+		/// <summary>
+		/// With children, a child is taken to hold the gesture until OnInterceptTouchEvent claims it; the claiming
+		/// event is not delivered, the rest go to OnTouchEvent. Without children every event goes to OnTouchEvent.
+		/// </summary>
+		public override bool DispatchTouchEvent(MotionEvent e)
+		{
+			if (e.Action == MotionEventActions.Down) _intercepting = ChildCount == 0;
+			if (_intercepting) return OnTouchEvent(e);
+			_intercepting = OnInterceptTouchEvent(e);
+			return true;
+		}
+
+		internal override View? Find(int id) => base.Find(id) ?? Children.Select(c => c.Find(id)).FirstOrDefault(v => v != null);
+	}
+
+	public sealed class MotionEvent : Java.Lang.Object
+	{
+		internal MotionEvent(MotionEventActions action, float x)
+		{
+			Action = action;
+			X = RawX = x;
+		}
+
+		public MotionEventActions Action { get; }
+		public float X { get; }
+		public float RawX { get; }
+	}
+
+	public class Window : Java.Lang.Object
+	{
+		public virtual void SetStatusBarColor(Color color)
+		{
+		}
+	}
+
+	/// <summary>
+	/// Reads the app's Resources/layout XML. Plain tags become the AppCompat views (as AppCompat inflation does);
+	/// dotted tags name a stand-in or app class, matched case-insensitively ("com." dropped).
+	/// </summary>
+	public class LayoutInflater : Java.Lang.Object
+	{
+		static readonly Dictionary<string, string> AppCompat = new()
+		{
+			["TextView"] = "AppCompatTextView", ["Button"] = "AppCompatButton", ["EditText"] = "AppCompatEditText",
+			["ImageView"] = "AppCompatImageView", ["RadioButton"] = "AppCompatRadioButton",
+		};
+
+		LayoutInflater(Context context) => Context = context;
+
+		public Context Context { get; }
+
+		public static LayoutInflater From(Context context) => new(context);
+
+		public virtual View? Inflate(int resource, ViewGroup? root) => Inflate(resource, root, root != null);
+
+		public virtual View? Inflate(int resource, ViewGroup? root, bool attachToRoot)
+		{
+			var xml = Res.Xml("Layout", resource);
+			var views = Views(xml).ToList();
+			if (root == null || !attachToRoot) return views[0];
+			foreach (var view in views) root.AddView(view);
+			return root;
+		}
+
+		IEnumerable<View> Views(XElement e)
+		{
+			var tag = e.Name.LocalName;
+			if (tag == "merge") return e.Elements().SelectMany(Views);
+			if (tag == "include")
+			{
+				var views = Views(Res.Xml("layout", Res.Attr(e, "layout")!.Split('/')[^1])).ToList();
+				if (views.Count == 1) Apply(views[0], e);
+				return views;
+			}
+			if (!tag.Contains('.') && char.IsLower(tag[0])) return Enumerable.Empty<View>();
+			var type = Resolve(tag);
+			var attrs = new Attributes(e);
+			var ctor = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
+			var view = (View)Platform.New(type, ctor != null ? new object?[] { Context, attrs } : new object?[] { Context });
+			Apply(view, e);
+			view.Inflated(name => Res.Attr(e, name));
+			if (view is ViewGroup group)
+				foreach (var child in e.Elements().SelectMany(Views)) group.AddView(child);
+			return new[] { view };
+		}
+
+		static Type Resolve(string tag)
+		{
+			var key = tag.Contains('.') ? (tag.StartsWith("com.") ? tag[4..] : tag)
+				: "android.widget." + tag;
+			if (AppCompat.TryGetValue(tag, out var compat)) key = "androidx.appcompat.widget." + compat;
+			var type = Res.ViewTypes.GetValueOrDefault(key.ToLowerInvariant()) ?? Res.ViewTypes.GetValueOrDefault("android.views." + tag.ToLowerInvariant());
+			if (type != null) return type;
+			Platform.Log("W", "LayoutInflater", $"no class for <{tag}>; inflated as FrameLayout");
+			return typeof(Android.Widget.FrameLayout);
+		}
+
+		static void Apply(View view, XElement e)
+		{
+			var id = Res.Attr(e, "id");
+			if (id != null) view.Id = Res.Id(id[(id.IndexOf('/') + 1)..]);
+			var visibility = Res.Attr(e, "visibility");
+			if (visibility != null) view.Visibility = visibility == "gone" ? ViewStates.Gone : visibility == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
+			var description = Res.Attr(e, "contentDescription");
+			if (description != null) view.ContentDescription = Res.Text(description);
+			if (Res.Attr(e, "enabled") == "false") view.Enabled = false;
+		}
+
+		sealed class Attributes : Java.Lang.Object, IAttributeSet
+		{
+			readonly XElement _e;
+
+			internal Attributes(XElement e) => _e = e;
+
+			public string? GetAttributeValue(string? namespaceURI, string name) =>
+				_e.Attributes().FirstOrDefault(a => a.Name.LocalName == name && (namespaceURI == null || a.Name.NamespaceName == namespaceURI))?.Value;
+		}
+	}
+
+	public interface IMenu
+	{
+		IMenuItem? FindItem(int id);
+		int Size();
+	}
+
+	public interface IMenuItem
+	{
+		int ItemId { get; }
+		bool IsVisible { get; }
+		IMenuItem SetVisible(bool visible);
+	}
+
+	public class MenuInflater : Java.Lang.Object
+	{
+		public MenuInflater(Context context)
+		{
+		}
+
+		/// <summary>
+		/// Adds an item for each item element of the app's Resources/menu file.
+		/// </summary>
+		public virtual void Inflate(int menuRes, IMenu menu)
+		{
+			foreach (var item in Res.Xml("Menu", menuRes).Descendants().Where(x => x.Name.LocalName == "item"))
+			{
+				var id = Res.Attr(item, "id");
+				((Menu)menu).Items.Add(new MenuItem(id == null ? 0 : Res.Id(id[(id.IndexOf('/') + 1)..]), Res.Text(Res.Attr(item, "title")))
+				{
+					IsVisible = Res.Attr(item, "visible") != "false",
+				});
+			}
+		}
+	}
+}
+
+namespace AndroidStub
+{
+	internal sealed class Menu : Java.Lang.Object, IMenu
+	{
+		internal readonly List<MenuItem> Items = new();
+
+		public IMenuItem? FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id);
+
+		public int Size() => Items.Count;
+	}
+
+	internal sealed class MenuItem : Java.Lang.Object, IMenuItem
+	{
+		internal MenuItem(int id, string? title)
+		{
+			ItemId = id;
+			Title = title;
+		}
+
+		public int ItemId { get; }
+		internal string? Title { get; }
+		public bool IsVisible { get; internal set; } = true;
+
+		public IMenuItem SetVisible(bool visible)
+		{
+			IsVisible = visible;
+			return this;
+		}
+	}
+}
+
+namespace Android.Views.Accessibility
+{
+	public enum Action { AccessibilityFocus = 64 }
+}
+
+namespace Android.Views.InputMethods
+{
+	public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+
+	public class InputMethodManager : Java.Lang.Object
+	{
+		public bool HideSoftInputFromWindow(IBinder? windowToken, HideSoftInputFlags flags) => true;
+	}
+}
