@@ -197,8 +197,8 @@ namespace AndroidApp.Source.App
 
             var colorResource = color switch
             {
-                NavigationViewModel.ButtonColors.Primary => Resource.Color.primaryTextColor,
-                NavigationViewModel.ButtonColors.Inactive => Resource.Color.inactiveColor,
+                NavigationViewModel.ButtonColors.Blue => Resource.Color.primaryTextColor,
+                NavigationViewModel.ButtonColors.Grey => Resource.Color.inactiveColor,
                 _ => (int?)null
             };
 
@@ -274,7 +274,7 @@ namespace AndroidApp.Source.App
             }
         }
 
-        private void SetTabButtonColors(NavigationViewModel.ButtonColors dashboardColor = NavigationViewModel.ButtonColors.Inactive, NavigationViewModel.ButtonColors investmentsColor = NavigationViewModel.ButtonColors.Inactive, NavigationViewModel.ButtonColors planningColor = NavigationViewModel.ButtonColors.Inactive)
+        private void SetTabButtonColors(NavigationViewModel.ButtonColors dashboardColor = NavigationViewModel.ButtonColors.Grey, NavigationViewModel.ButtonColors investmentsColor = NavigationViewModel.ButtonColors.Grey, NavigationViewModel.ButtonColors planningColor = NavigationViewModel.ButtonColors.Grey)
         {
             SetButtonColor(Buttons.Dashboard, dashboardColor);
             SetButtonColor(Buttons.Investments, investmentsColor);
@@ -310,7 +310,7 @@ namespace AndroidApp.Source.App
                 case NavigationDestinations.RateOfReturnDetail:
                     this.NavToSlideUpActivity<Dashboard.CardItems.RateOfReturnDetailActivity>();
                     break;
-                case NavigationDestinations.InvestmentDetail:
+                case NavigationDestinations.InvestmentsDetail:
                     NavToInvestmentDetail(navEvent);
                     break;
                 case NavigationDestinations.VestedBalanceInfo:

@@ -122,7 +122,7 @@ namespace AndroidApp.Source.App.AssetAllocation
         /// Holds the rating picked in the open sheet and is submitted on Apply. It starts at Any
         /// and is reset from the view model each time the sheet is shown.
         /// </summary>
-        MorningStarFilterSelection currentMorningStarSelection = MorningStarFilterSelection.Any;
+        MorningStarFilterSelection currentMorningStarSelection = MorningStarFilterSelection.AnyRating;
         readonly ILifetimeScope _scope;
         readonly CompositeDisposable _disposable = new CompositeDisposable();
         readonly CompositeDisposable _filterDisposable = new CompositeDisposable();
@@ -392,19 +392,19 @@ namespace AndroidApp.Source.App.AssetAllocation
                         categoryFilterButton.Visibility = ViewStates.Visible;
                         break;
 
-                    case FilterChipType.Morningstar:
+                    case FilterChipType.MorningStar:
                         var morningStarFilterChip = (MorningstarFilterChip)filter;
 
                         // Five stars shows only the star icon with no text. Any shows no icon,
                         // because GetMorningStarDrawable returns null for it, and shows its own
                         // label. Four, three and two stars show the icon followed by the "and up"
                         // text.
-                        if (morningStarFilterChip.FilterSelection.Type == MorningStarFilterSelection.Five)
+                        if (morningStarFilterChip.FilterSelection.Type == MorningStarFilterSelection.FiveStars)
                         {
                             morningStarFilterButton.SetCompoundDrawablesWithIntrinsicBounds(GetMorningStarDrawable(morningStarFilterChip.FilterSelection.Type), null, GetDrawable(Resource.Drawable.close_button), null);
                             morningStarFilterButton.Text = string.Empty;
                         }
-                        else if (morningStarFilterChip.FilterSelection.Type == MorningStarFilterSelection.Any)
+                        else if (morningStarFilterChip.FilterSelection.Type == MorningStarFilterSelection.AnyRating)
                         {
                             morningStarFilterButton.SetCompoundDrawablesWithIntrinsicBounds(GetMorningStarDrawable(morningStarFilterChip.FilterSelection.Type), null, GetDrawable(Resource.Drawable.close_button), null);
                             morningStarFilterButton.Text = InvestmentListFilterViewModel.MorningstarAnyRatingButtonText;
@@ -419,7 +419,7 @@ namespace AndroidApp.Source.App.AssetAllocation
                         morningStarFilterButton.Checked = false;
                         break;
 
-                    case FilterChipType.Rated:
+                    case FilterChipType.Unrated:
                         var unratedFilterChip = (RatedOnlyFilterChip)filter;
 
                         unratedFilterButton.Visibility = ViewStates.Visible;
@@ -439,11 +439,11 @@ namespace AndroidApp.Source.App.AssetAllocation
         {
             return morningStarFilter switch
             {
-                MorningStarFilterSelection.Five => GetDrawable(Resource.Drawable.icon_morningstar_chip_5star),
-                MorningStarFilterSelection.Four => GetDrawable(Resource.Drawable.icon_morningstar_chip_4star),
-                MorningStarFilterSelection.Three => GetDrawable(Resource.Drawable.icon_morningstar_chip_3star),
-                MorningStarFilterSelection.Two => GetDrawable(Resource.Drawable.icon_morningstar_chip_2star),
-                _ => null, //handle MorningStarFilterSelection.Any
+                MorningStarFilterSelection.FiveStars => GetDrawable(Resource.Drawable.icon_morningstar_chip_5star),
+                MorningStarFilterSelection.FourStarsAndUp => GetDrawable(Resource.Drawable.icon_morningstar_chip_4star),
+                MorningStarFilterSelection.ThreeStarsAndUp => GetDrawable(Resource.Drawable.icon_morningstar_chip_3star),
+                MorningStarFilterSelection.TwoStarsAndUp => GetDrawable(Resource.Drawable.icon_morningstar_chip_2star),
+                _ => null, //handle MorningStarFilterSelection.AnyRating
             };
         }
 
@@ -492,14 +492,14 @@ namespace AndroidApp.Source.App.AssetAllocation
         }
 
         /// <summary>
-        /// A FundDetails event that carries no string id is ignored. Any destination not listed
+        /// An InvestmentsDetail event that carries no string id is ignored. Any destination not listed
         /// falls back to AllFunds.
         /// </summary>
         void HandleNavEvent(NavigationViewModel.NavigationEventData navEvent)
         {
             switch (navEvent.Destination)
             {
-                case NavigationDestinations.FundDetails:
+                case NavigationDestinations.InvestmentsDetail:
                     if (!(navEvent.Extra is string fundId)) { return; }
                     var i = FundDetailsActivity.GetIntent(fundId);
                     this.NavToSlideUpActivity(i);
@@ -515,14 +515,14 @@ namespace AndroidApp.Source.App.AssetAllocation
         }
 
         /// <summary>
-        /// NoResults and Error both show the same empty view. Its texts are set once to the error
+        /// Empty and Error both show the same empty view. Its texts are set once to the error
         /// strings in SetUpItemsList.
         /// </summary>
         void HandleListStateChange(AllFundsListViewModel.ViewState viewState)
         {
             switch (viewState)
             {
-                case AllFundsListViewModel.ViewState.NoResults:
+                case AllFundsListViewModel.ViewState.Empty:
                     _itemsList.Visibility = ViewStates.Gone;
                     emptyViewGroup.Visibility = ViewStates.Visible;
                     break;
@@ -530,7 +530,7 @@ namespace AndroidApp.Source.App.AssetAllocation
                     _itemsList.Visibility = ViewStates.Gone;
                     emptyViewGroup.Visibility = ViewStates.Visible;
                     break;
-                case AllFundsListViewModel.ViewState.Results:
+                case AllFundsListViewModel.ViewState.Default:
                     _itemsList.Visibility = ViewStates.Visible;
                     emptyViewGroup.Visibility = ViewStates.Gone;
                     break;
@@ -563,7 +563,7 @@ namespace AndroidApp.Source.App.AssetAllocation
             balancedInfoToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Balanced).FilterOn;
             stockInfoToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Stock).FilterOn;
             bondInfoToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Bond).FilterOn;
-            capitalInfoToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.CapitalPreservation).FilterOn;
+            capitalInfoToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Capitalpreservation).FilterOn;
             otherInfoToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Other).FilterOn;
 
             balancedInfoToggle.ContentDescription = GetCategoryAccessibility(LocalizedStrings.AssetAllocation_TopCategory_Long_Balanced);
@@ -602,11 +602,11 @@ namespace AndroidApp.Source.App.AssetAllocation
         /// </summary>
         void SelectMorningStarRating(MorningStarFilterSelection selection)
         {
-            fiveStarRating.Checked = selection == MorningStarFilterSelection.Five;
-            fourStarRating.Checked = selection == MorningStarFilterSelection.Four;
-            threeStarRating.Checked = selection == MorningStarFilterSelection.Three;
-            twoStarRating.Checked = selection == MorningStarFilterSelection.Two;
-            anyStarRating.Checked = selection == MorningStarFilterSelection.Any;
+            fiveStarRating.Checked = selection == MorningStarFilterSelection.FiveStars;
+            fourStarRating.Checked = selection == MorningStarFilterSelection.FourStarsAndUp;
+            threeStarRating.Checked = selection == MorningStarFilterSelection.ThreeStarsAndUp;
+            twoStarRating.Checked = selection == MorningStarFilterSelection.TwoStarsAndUp;
+            anyStarRating.Checked = selection == MorningStarFilterSelection.AnyRating;
             currentMorningStarSelection = selection;
         }
 
@@ -652,31 +652,31 @@ namespace AndroidApp.Source.App.AssetAllocation
             unratedFundsToggle.ContentDescription = InvestmentListFilterViewModel.UnratedFundsToggleAccessibility;
         }
 
-        void MorningStarInfoIconOnClick() => _viewModel.FilterViewModel.HandleInfoButtonTap(InvestmentFilterInfoButtonType.ModelMetadataInfoButton);
+        void MorningStarInfoIconOnClick() => _viewModel.FilterViewModel.HandleInfoButtonTap(InvestmentFilterInfoButtonType.MorningStar);
 
         void AnyStarRatingOnClick()
         {
-            SelectMorningStarRating(MorningStarFilterSelection.Any);
+            SelectMorningStarRating(MorningStarFilterSelection.AnyRating);
         }
 
         void TwoStarRatingOnClick()
         {
-            SelectMorningStarRating(MorningStarFilterSelection.Two);
+            SelectMorningStarRating(MorningStarFilterSelection.TwoStarsAndUp);
         }
 
         void ThreeStarRatingOnClick()
         {
-            SelectMorningStarRating(MorningStarFilterSelection.Three);
+            SelectMorningStarRating(MorningStarFilterSelection.ThreeStarsAndUp);
         }
 
         void FourStarRatingOnClick()
         {
-            SelectMorningStarRating(MorningStarFilterSelection.Four);
+            SelectMorningStarRating(MorningStarFilterSelection.FourStarsAndUp);
         }
 
         void Rating5OnClick()
         {
-            SelectMorningStarRating(MorningStarFilterSelection.Five);
+            SelectMorningStarRating(MorningStarFilterSelection.FiveStars);
         }
 
         void SetupFundCategorySection(View dialogView)
@@ -758,11 +758,11 @@ namespace AndroidApp.Source.App.AssetAllocation
             otherInfoLink.ContentDescription = InvestmentListFilterViewModel.OtherDefinitionAccessibilityLabel;
         }
 
-        private void BalancedInfoButtonOnClick() => _viewModel.FilterViewModel.HandleInfoButtonTap(InvestmentFilterInfoButtonType.BalancedInfoButton);
-        private void StockInfoButtonOnClick() => _viewModel.FilterViewModel.HandleInfoButtonTap(InvestmentFilterInfoButtonType.StockInfoButton);
-        private void BondInfoButtonOnClick() => _viewModel.FilterViewModel.HandleInfoButtonTap(InvestmentFilterInfoButtonType.BondInfoButton);
-        private void CapitalInfoButtonOnClick() => _viewModel.FilterViewModel.HandleInfoButtonTap(InvestmentFilterInfoButtonType.PreservationCategoryInfoButton);
-        private void OtherInfoButtonOnClick() => _viewModel.FilterViewModel.HandleInfoButtonTap(InvestmentFilterInfoButtonType.OtherInfoButton);
+        private void BalancedInfoButtonOnClick() => _viewModel.FilterViewModel.HandleInfoButtonTap(InvestmentFilterInfoButtonType.Balanced);
+        private void StockInfoButtonOnClick() => _viewModel.FilterViewModel.HandleInfoButtonTap(InvestmentFilterInfoButtonType.Stock);
+        private void BondInfoButtonOnClick() => _viewModel.FilterViewModel.HandleInfoButtonTap(InvestmentFilterInfoButtonType.Bond);
+        private void CapitalInfoButtonOnClick() => _viewModel.FilterViewModel.HandleInfoButtonTap(InvestmentFilterInfoButtonType.CapitalPreservation);
+        private void OtherInfoButtonOnClick() => _viewModel.FilterViewModel.HandleInfoButtonTap(InvestmentFilterInfoButtonType.Other);
 
         void SetupFilterNavBar(View dialogView)
         {
@@ -824,7 +824,7 @@ namespace AndroidApp.Source.App.AssetAllocation
             _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Balanced, balancedInfoToggle.Checked);
             _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Stock, stockInfoToggle.Checked);
             _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Bond, bondInfoToggle.Checked);
-            _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.CapitalPreservation, capitalInfoToggle.Checked);
+            _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Capitalpreservation, capitalInfoToggle.Checked);
             _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Other, otherInfoToggle.Checked);
 
             _viewModel.FilterViewModel.HandleMorningStarFilterSelection(currentMorningStarSelection, unratedFundsToggle.Checked);

@@ -89,10 +89,10 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
             list.Add((ColumnType.ExpenseRatio, _expenseRatio.HeaderItem.Width));
             list.Add((ColumnType.MorningstarRating, _morningstarRating.HeaderItem.Width));
             list.Add((ColumnType.ReturnYtd, _returnYtd.HeaderItem.Width));
-            list.Add((ColumnType.Return_1Year, _return1Year.HeaderItem.Width));
-            list.Add((ColumnType.Return_5Year, _return5Year.HeaderItem.Width));
-            list.Add((ColumnType.Return_10Year, _return10Year.HeaderItem.Width));
-            list.Add((ColumnType.SinceInception, _sinceInception.HeaderItem.Width));
+            list.Add((ColumnType.Return1Year, _return1Year.HeaderItem.Width));
+            list.Add((ColumnType.Return5Year, _return5Year.HeaderItem.Width));
+            list.Add((ColumnType.Return10Year, _return10Year.HeaderItem.Width));
+            list.Add((ColumnType.AllTime, _sinceInception.HeaderItem.Width));
             list.Add((ColumnType.AsOfDate, _asOfDate.HeaderItem.Width));
 
             return list;
@@ -120,16 +120,16 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
             SetClickListener(topCategory, _returnYtd, ColumnType.ReturnYtd);
 
             BindToItemData(topCategory.Return1Year, _return1Year);
-            SetClickListener(topCategory, _return1Year, ColumnType.Return_1Year);
+            SetClickListener(topCategory, _return1Year, ColumnType.Return1Year);
 
             BindToItemData(topCategory.Return5Year, _return5Year);
-            SetClickListener(topCategory, _return5Year, ColumnType.Return_5Year);
+            SetClickListener(topCategory, _return5Year, ColumnType.Return5Year);
 
             BindToItemData(topCategory.Return10Year, _return10Year);
-            SetClickListener(topCategory, _return10Year, ColumnType.Return_10Year);
+            SetClickListener(topCategory, _return10Year, ColumnType.Return10Year);
 
             BindToItemData(topCategory.SinceInception, _sinceInception);
-            SetClickListener(topCategory, _sinceInception, ColumnType.SinceInception);
+            SetClickListener(topCategory, _sinceInception, ColumnType.AllTime);
 
             BindToItemData(topCategory.AsOfDate, _asOfDate);
             SetClickListener(topCategory, _asOfDate, ColumnType.AsOfDate);

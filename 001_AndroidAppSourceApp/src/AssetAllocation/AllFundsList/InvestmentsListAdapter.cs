@@ -8,6 +8,7 @@ using AndroidApp.Resources;
 using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using Java.Lang;
+using Shared.Source.App.AssetAllocation;
 using Shared.Source.App.AssetAllocation.AllFundsList;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
@@ -148,7 +149,7 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
                 case ItemType.Investment:
                     return InflateInvestmentViewHolder(parent);
                 
-                case ItemType.DisclosureLink:
+                case ItemType.DisclaimerButtonRow:
                     return DisclosureLinkViewHolder.Inflate(parent);
 
                 default:

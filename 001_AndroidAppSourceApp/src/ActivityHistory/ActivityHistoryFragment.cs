@@ -1,0 +1,6 @@
+namespace AndroidApp.Source.App.ActivityHistory
+{
+    public class ActivityHistoryFragment : PlainFragment
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace AndroidApp.Source.App.RetirementOutlook
+{
+    [Activity]
+    public class RetirementOutlookConfirmActivity : PlainActivity
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace AndroidApp.Source.App.RetirementOutlook
+{
+    public class RetirementOutlookSalaryGateFragment : PlainFragment
+    {
+    }
+}

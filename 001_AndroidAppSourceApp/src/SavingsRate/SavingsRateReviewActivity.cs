@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace AndroidApp.Source.App.SavingsRate
+{
+    [Activity]
+    public class SavingsRateReviewActivity : PlainActivity
+    {
+    }
+}

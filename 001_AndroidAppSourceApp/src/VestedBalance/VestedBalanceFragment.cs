@@ -1,0 +1,6 @@
+namespace AndroidApp.Source.App.VestedBalance
+{
+    public class VestedBalanceFragment : PlainFragment
+    {
+    }
+}
