@@ -3,12 +3,14 @@ using AndroidApp.Source.Platform;
 using AndroidApp.Source.Util;
 using Autofac;
 using Shared.Source.Analytics;
+using Shared.Source.Api.Veldania;
 using Shared.Source.App.AssetAllocation;
 using Shared.Source.App.Login;
 using Shared.Source.Biometrics;
 using Shared.Source.Config;
 using Shared.Source.Platform;
 using Shared.Source.Platform.DeepLinks;
+using Shared.Source.Session;
 using Shared.Source.Util;
 
 namespace AndroidApp
@@ -46,9 +48,9 @@ namespace AndroidApp
             builder.RegisterType<AnalyticsController>().As<IAnalyticsController>().SingleInstance();
             builder.RegisterType<DeepLinkParser>().As<IDeepLinkParser>().SingleInstance();
             builder.RegisterType<AppUpdater>().As<IAppUpdater>().SingleInstance();
-            // issue 3: builder.RegisterType<AppConfiguration>().As<IAppConfiguration>().SingleInstance();
-            // issue 3: builder.RegisterType<VeldaniaRepository>().As<IVeldaniaRepository>().SingleInstance();
-            // issue 3: builder.RegisterType<UserAccessController>().As<IUserAccessController>().SingleInstance();
+            builder.RegisterType<AppConfiguration>().As<IAppConfiguration>().SingleInstance();
+            builder.RegisterType<VeldaniaRepository>().As<IVeldaniaRepository>().SingleInstance();
+            builder.RegisterType<UserAccessController>().As<IUserAccessController>().SingleInstance();
 
             builder.RegisterType<LoginViewModel>();
             builder.RegisterType<AssetAllocationViewModel>();
