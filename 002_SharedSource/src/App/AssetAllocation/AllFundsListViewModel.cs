@@ -131,7 +131,7 @@ namespace Shared.Source.App.AssetAllocation
 
 		private void PullData()
 		{
-
+			GetInvestmentsData(FilterViewModel.CurrentFundListFilterSettings);
 		}
 
 		//================================================
@@ -173,6 +173,7 @@ namespace Shared.Source.App.AssetAllocation
 			try
 			{
 				_listData = AllFundsMapMethods.MapApiDataToTopCategoryList(data, FilterViewModel.CurrentFundListFilterSettings, HandleHeaderTap, HandleInvestmentTap);
+				_listData.ForEach(x => x.SortAction = () => _dataUpdated.OnNext(Unit.Default));
 
 				int count = AllFundsMapMethods.GetInvestmentCount(_listData);
 				// The view state and the count label come from the same count, so a zero count

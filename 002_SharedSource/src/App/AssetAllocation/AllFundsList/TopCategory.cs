@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reactive.Subjects;
 using Shared.Resources.Localization;
@@ -53,11 +54,59 @@ namespace Shared.Source.App.AssetAllocation.AllFundsList
         }
 
         /// <summary>
-        /// Does nothing. The header subjects are never updated here.
+        /// Called after a header press has reordered the investments, so the list can be redrawn.
+        /// </summary>
+        public System.Action? SortAction { get; internal set; }
+
+        /// <summary>
+        /// Selects the pressed column and clears the other headers; the first press sorts down, a
+        /// second press on the same column flips the direction. Each subcategory's investments are
+        /// ordered by the column, with values that are not available last.
         /// </summary>
         public void OnHeaderPressed(ColumnType type)
 		{
+            var headers = new[] { ExpenseRatio, MorningStarRating, ReturnYtd, Return1Year, Return3Year, Return5Year, Return10Year, SinceInception, AsOfDate };
+            foreach (var header in headers)
+            {
+                var pressed = header.Type == type;
+                header.IsSortingDown = pressed && !(header.IsSelected && header.IsSortingDown);
+                header.IsSelected = pressed;
+                header.ShowSelectedBackgroundSubject.OnNext(pressed);
+                header.ShowDownChevronSubject.OnNext(header.IsSortingDown);
+                header.ShowUpChevronSubject.OnNext(pressed && !header.IsSortingDown);
+            }
+
+            var sortingDown = headers.Any(x => x.IsSortingDown);
+            foreach (var subCategory in (SubCategories ?? new List<SubCategory>()).Where(x => x.HasInvestments))
+            {
+                var available = subCategory.Investments.OrderBy(x => SortValue(x, type) == null);
+                subCategory.Investments = (sortingDown
+                    ? available.ThenByDescending(x => SortValue(x, type))
+                    : available.ThenBy(x => SortValue(x, type))).ToList();
+            }
+
+            SortAction?.Invoke();
         }
+
+        /// <summary>
+        /// The value a column sorts by, read back from the text the row shows; "N/A" and other
+        /// text that is not a number or date give null.
+        /// </summary>
+        private static decimal? SortValue(Investment investment, ColumnType type) => type switch
+        {
+            ColumnType.ExpenseRatio => ParsePercent(investment.ExpenseRatio),
+            ColumnType.MorningstarRating => investment.RatingValue,
+            ColumnType.ReturnYtd => ParsePercent(investment.ReturnYtd),
+            ColumnType.Return1Year => ParsePercent(investment.Return1Year),
+            ColumnType.Return5Year => ParsePercent(investment.Return5Year),
+            ColumnType.Return10Year => ParsePercent(investment.Return10Year),
+            ColumnType.AllTime => ParsePercent(investment.SinceInception),
+            ColumnType.AsOfDate => DateTime.TryParseExact(investment.AsOfDate, "MM/dd/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date.Ticks : (decimal?)null,
+            _ => null
+        };
+
+        private static decimal? ParsePercent(string text) =>
+            decimal.TryParse(text?.TrimEnd('%'), NumberStyles.Number, CultureInfo.InvariantCulture, out var value) ? value : (decimal?)null;
 
         /// <summary>
         /// Each header is a new instance per category, so selection state is not shared between
