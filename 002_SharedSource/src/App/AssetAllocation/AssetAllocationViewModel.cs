@@ -95,6 +95,7 @@ namespace Shared.Source.App.AssetAllocation
 		{
 			_dashboardData
 			.Select(x => x.ShouldShowRetirementOutlook)
+			.Take(1)
 			.SafeSubscribe(showRetirementOutlook =>
 			{
 				_analytics.FireEvent(AnalyticsEvent.TrayPlanning);
