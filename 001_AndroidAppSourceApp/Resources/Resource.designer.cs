@@ -133,6 +133,27 @@ namespace AndroidApp
 			public const int unratedFundsToggle = 0x7f0b0054;
 			public const int why_mix_matters_action_item_text_view = 0x7f0b0055;
 			public const int why_mix_matters_linear_layout = 0x7f0b0056;
+			public const int asset_allocation_toolbar = 0x7f0b0057;
+			public const int current_investments_list = 0x7f0b0058;
+			public const int current_investments_list_row_disclaimer_text_view = 0x7f0b0059;
+			public const int current_investments_list_row_fund_balance_text_view = 0x7f0b005a;
+			public const int current_investments_list_row_fund_chevron = 0x7f0b005b;
+			public const int current_investments_list_row_fund_name_text_view = 0x7f0b005c;
+			public const int current_investments_list_row_sub_category_name_text_view = 0x7f0b005d;
+			public const int see_all_funds_button = 0x7f0b005e;
+			public const int all_funds_list_top_category_name_text_view = 0x7f0b005f;
+			public const int all_funds_list_sub_category_name_text_view = 0x7f0b0060;
+			public const int all_funds_list_investment_name_text_view = 0x7f0b0061;
+			public const int all_funds_list_investment_chevron = 0x7f0b0062;
+			public const int all_funds_list_investment_columns_scroll_view = 0x7f0b0063;
+			public const int all_funds_list_investment_expense_ratio_text_view = 0x7f0b0064;
+			public const int all_funds_list_investment_morningstar_rating_text_view = 0x7f0b0065;
+			public const int all_funds_list_investment_return_ytd_text_view = 0x7f0b0066;
+			public const int all_funds_list_investment_return_1_year_text_view = 0x7f0b0067;
+			public const int all_funds_list_investment_return_5_year_text_view = 0x7f0b0068;
+			public const int all_funds_list_investment_return_10_year_text_view = 0x7f0b0069;
+			public const int all_funds_list_investment_since_inception_text_view = 0x7f0b006a;
+			public const int all_funds_list_investment_as_of_date_text_view = 0x7f0b006b;
 		}
 
 		public partial class Layout
@@ -148,6 +169,12 @@ namespace AndroidApp
 			public const int fragment_current_investments_list_top_category_row = 0x7f0e0008;
 			public const int fragment_current_investments_list_why_mix_matters_row = 0x7f0e0009;
 			public const int fragment_plain = 0x7f0e000a;
+			public const int fragment_asset_allocation = 0x7f0e000b;
+			public const int fragment_current_investments_list_disclaimer_row = 0x7f0e000c;
+			public const int fragment_current_investments_list_fund_row = 0x7f0e000d;
+			public const int fragment_current_investments_list_sub_category_row = 0x7f0e000e;
+			public const int fragment_all_funds_list_investment_row = 0x7f0e000f;
+			public const int fragment_all_funds_list_sub_category_row = 0x7f0e0010;
 		}
 
 		public partial class Menu

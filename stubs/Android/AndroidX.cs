@@ -393,7 +393,8 @@ namespace AndroidX.RecyclerView.Widget
 {
 	/// <summary>
 	/// Lays out by creating and binding a holder for every adapter position (no recycling), on the main looper
-	/// after the adapter or its data change; as on Android nothing is shown without a layout manager.
+	/// after the adapter or its data change; as on Android nothing is shown without a layout manager. After each
+	/// layout, and when invalidated, its item decorations draw over it: the views they draw are kept in DrawnOver.
 	/// </summary>
 	public class RecyclerView : ViewGroup
 	{
@@ -402,6 +403,8 @@ namespace AndroidX.RecyclerView.Widget
 		Adapter? _adapter;
 		LayoutManager? _layout;
 		bool _layoutPending;
+		bool _drawPending;
+		internal List<View> DrawnOver = new();
 
 		public RecyclerView(Context context, IAttributeSet? attrs = null) : base(context, attrs)
 		{
@@ -425,7 +428,28 @@ namespace AndroidX.RecyclerView.Widget
 
 		public LayoutManager? GetLayoutManager() => _layout;
 
-		public virtual void AddItemDecoration(ItemDecoration decor) => _decorations.Add(decor);
+		public virtual void AddItemDecoration(ItemDecoration decor)
+		{
+			_decorations.Add(decor);
+			RequestLayout();
+		}
+
+		public int GetChildAdapterPosition(View child) => _holders.FirstOrDefault(h => h.ItemView == child)?.AdapterPosition ?? -1;
+
+		public override void Invalidate()
+		{
+			if (_drawPending) return;
+			_drawPending = true;
+			Platform.Looper.Enqueue(DrawOver);
+		}
+
+		void DrawOver()
+		{
+			_drawPending = false;
+			var canvas = new Android.Graphics.Canvas();
+			foreach (var decoration in _decorations.ToList()) decoration.OnDrawOver(canvas, this, new State());
+			DrawnOver = canvas.Drawn;
+		}
 
 		internal void RequestLayout()
 		{
@@ -454,6 +478,7 @@ namespace AndroidX.RecyclerView.Widget
 				_holders.Add(holder);
 				AddView(holder.ItemView);
 			}
+			Invalidate();
 		}
 
 		internal override void Inflated(Func<string, string?> attr)
@@ -494,6 +519,13 @@ namespace AndroidX.RecyclerView.Widget
 		}
 
 		public abstract class ItemDecoration : Java.Lang.Object
+		{
+			public virtual void OnDrawOver(Android.Graphics.Canvas c, RecyclerView parent, State state)
+			{
+			}
+		}
+
+		public class State : Java.Lang.Object
 		{
 		}
 

@@ -57,6 +57,14 @@ namespace Android.Graphics
 	{
 		public enum Mode { SrcAtop = 9 }
 	}
+
+	/// <summary>
+	/// Keeps the views drawn on it, in order, in place of pixels.
+	/// </summary>
+	public class Canvas : Java.Lang.Object
+	{
+		internal readonly List<Android.Views.View> Drawn = new();
+	}
 }
 
 namespace Android.Graphics.Drawables

@@ -21,6 +21,8 @@ namespace Android.Views
 
 	public enum SoftInput { AdjustResize = 16, AdjustPan = 32 }
 
+	public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = -2147483648 }
+
 	public class View : Java.Lang.Object
 	{
 		static readonly IBinder Token = new Binder();
@@ -37,8 +39,24 @@ namespace Android.Views
 		public ImportantForAccessibility ImportantForAccessibility { get; set; }
 		public Drawable? Background { get; set; }
 		public int ScrollX { get; private set; }
-		public int Width => 0;
+		public ViewGroup.LayoutParams? LayoutParameters { get; set; }
+
+		/// <summary>
+		/// Widths follow the layout in dp, one pixel each: a fixed width as written, match_parent the parent's (a view
+		/// without a parent is as wide as the screen, 360), wrap_content what its shown children take.
+		/// </summary>
+		public int Width => (LayoutParameters?.Width ?? ViewGroup.LayoutParams.WrapContent) switch
+		{
+			>= 0 and var fixedWidth => fixedWidth,
+			_ when Parent == null => 360,
+			ViewGroup.LayoutParams.MatchParent => Parent.Width,
+			_ => WrapWidth,
+		};
+
+		internal virtual int WrapWidth => 0;
 		public int Height => 0;
+		public int MeasuredWidth => Width;
+		public int MeasuredHeight => Height;
 		public int PaddingStart => 0;
 		public int PaddingEnd => 0;
 		public IBinder WindowToken => Token;
@@ -79,6 +97,26 @@ namespace Android.Views
 
 		public virtual void ScrollTo(int x, int y) => ScrollX = x;
 
+		/// <summary>
+		/// The device lays out by itself, so measuring and placing a view change nothing.
+		/// </summary>
+		public void Measure(int widthMeasureSpec, int heightMeasureSpec)
+		{
+		}
+
+		public void Layout(int l, int t, int r, int b)
+		{
+		}
+
+		/// <summary>
+		/// The device draws nothing: the canvas only records which views were drawn on it.
+		/// </summary>
+		public void Draw(Canvas canvas) => canvas.Drawn.Add(this);
+
+		public virtual void Invalidate()
+		{
+		}
+
 		public bool RequestFocus()
 		{
 			if (IsFocused) return true;
@@ -112,6 +150,11 @@ namespace Android.Views
 		public interface IOnClickListener
 		{
 			void OnClick(View? v);
+		}
+
+		public static class MeasureSpec
+		{
+			public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => size | (int)mode;
 		}
 
 		public class FocusChangeEventArgs : EventArgs
@@ -173,6 +216,30 @@ namespace Android.Views
 		}
 
 		internal override View? Find(int id) => base.Find(id) ?? Children.Select(c => c.Find(id)).FirstOrDefault(v => v != null);
+
+		internal override int WrapWidth => WrapWidths().DefaultIfEmpty().Max();
+
+		/// <summary>
+		/// The widths of the shown children that do not take their width from this view.
+		/// </summary>
+		internal IEnumerable<int> WrapWidths() => Children
+			.Where(c => c.Visibility != ViewStates.Gone && c.LayoutParameters?.Width != LayoutParams.MatchParent)
+			.Select(c => c.Width);
+
+		public class LayoutParams : Java.Lang.Object
+		{
+			public const int MatchParent = -1;
+			public const int WrapContent = -2;
+
+			public LayoutParams(int width, int height)
+			{
+				Width = width;
+				Height = height;
+			}
+
+			public int Width { get; set; }
+			public int Height { get; set; }
+		}
 	}
 
 	public sealed class MotionEvent : Java.Lang.Object
@@ -266,7 +333,16 @@ namespace Android.Views
 			var description = Res.Attr(e, "contentDescription");
 			if (description != null) view.ContentDescription = Res.Text(description);
 			if (Res.Attr(e, "enabled") == "false") view.Enabled = false;
+			var (width, height) = (Res.Attr(e, "layout_width"), Res.Attr(e, "layout_height"));
+			if (width != null || height != null) view.LayoutParameters = new ViewGroup.LayoutParams(Size(width), Size(height));
 		}
+
+		static int Size(string? size) => size switch
+		{
+			"match_parent" or "fill_parent" => ViewGroup.LayoutParams.MatchParent,
+			null or "wrap_content" => ViewGroup.LayoutParams.WrapContent,
+			_ => (int)float.Parse(size.TrimEnd('d', 'i', 'p', 's', 'x'), System.Globalization.CultureInfo.InvariantCulture),
+		};
 
 		sealed class Attributes : Java.Lang.Object, IAttributeSet
 		{

@@ -17,6 +17,7 @@ namespace Android.Widget
 	{
 		string _text = "";
 		ICharSequence? _formatted;
+		int? _textColor;
 
 		public TextView(Context context, IAttributeSet? attrs = null) : base(context, attrs)
 		{
@@ -46,9 +47,14 @@ namespace Android.Widget
 
 		public void SetText(ICharSequence? text, BufferType type) => TextFormatted = text;
 
-		public void SetTextColor(Color color)
-		{
-		}
+		/// <summary>
+		/// The colour last given to SetTextColor; black until then.
+		/// </summary>
+		public int CurrentTextColor => _textColor ?? unchecked((int)0xFF000000);
+
+		internal bool HasTextColor => _textColor != null;
+
+		public void SetTextColor(Color color) => _textColor = color.ToArgb();
 
 		public void SetCompoundDrawablesWithIntrinsicBounds(Drawable? left, Drawable? top, Drawable? right, Drawable? bottom)
 		{
@@ -181,9 +187,18 @@ namespace Android.Widget
 
 	public class LinearLayout : ViewGroup
 	{
+		bool _horizontal;
+
 		public LinearLayout(Context context, IAttributeSet? attrs = null) : base(context, attrs)
 		{
 		}
+
+		/// <summary>
+		/// A horizontal row is as wide as its children together.
+		/// </summary>
+		internal override int WrapWidth => _horizontal ? System.Linq.Enumerable.Sum(WrapWidths()) : base.WrapWidth;
+
+		internal override void Inflated(Func<string, string?> attr) => _horizontal = attr("orientation") == "horizontal";
 	}
 
 	public class FrameLayout : ViewGroup

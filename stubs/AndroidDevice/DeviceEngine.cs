@@ -87,7 +87,8 @@ namespace AndroidDevice
 
 		/// <summary>
 		/// The current screen: the activity's name and options menu, each shown view depth-first (type, id, text,
-		/// content description, checked state), then each open dialog.
+		/// content description, checked state, horizontal scroll offset, text colour once the app set one; the views an
+		/// item decoration drew over a list follow its rows), then each open dialog.
 		/// </summary>
 		public string Dump()
 		{
@@ -223,6 +224,9 @@ namespace AndroidDevice
 			var children = group.HostsFragments ? group.Children.Where(c => c.Visibility == ViewStates.Visible).TakeLast(1) : group.Children;
 			foreach (var child in children.ToList())
 				foreach (var shown in Shown(child, depth + 1)) yield return shown;
+			if (view is not AndroidX.RecyclerView.Widget.RecyclerView list) yield break;
+			foreach (var drawn in list.DrawnOver.ToList())
+				foreach (var shown in Shown(drawn, depth + 1)) yield return shown;
 		}
 
 		static void Print(StringBuilder text, View root, int depth)
@@ -237,7 +241,10 @@ namespace AndroidDevice
 				if (!string.IsNullOrEmpty(view.ContentDescription)) parts.Add("desc=" + Quote(view.ContentDescription));
 				if (view is Toolbar { NavigationIcon: not null } toolbar) parts.Add("nav=" + Quote(toolbar.NavigationContentDescription));
 				if (view is CompoundButton button) parts.Add(button.Checked ? "[on]" : "[off]");
+				if (view.ScrollX != 0) parts.Add($"scrollX={view.ScrollX}");
+				if (view.Parent == null) parts.Add("[drawn over the list]");
 				if (!view.Enabled) parts.Add("[disabled]");
+				if (view is TextView { HasTextColor: true } coloured) parts.Add($"color=#{coloured.CurrentTextColor:X8}");
 				text.Append(' ', 2 * d).AppendLine(string.Join(" ", parts));
 			}
 		}

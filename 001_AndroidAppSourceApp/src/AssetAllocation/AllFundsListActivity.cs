@@ -291,17 +291,13 @@ namespace AndroidApp.Source.App.AssetAllocation
                 })
                 .AddToCompositeDisposable(_disposable);
 
-            // A new sticky header decoration is added on every data update and the earlier ones
-            // are never removed, so decorations pile up on the RecyclerView across updates.
+            // The sticky header decoration added once in SetUpItemsList follows the new items, so
+            // a data update only hands them to the adapter.
             _viewModel.DataUpdated
                 .ObserveOnCurrentThread()
                 .SafeSubscribe(_ =>
                 {
                     _adapter.SetItems(_viewModel.ListData);
-
-                    // Adding headers to the items list
-                    var topCategoryHeaderDecoration = new StickyHeaderItemDecoration(_itemsList, _adapter.GetTopCategoryStickyHeader());
-                    _itemsList.AddItemDecoration(topCategoryHeaderDecoration);
                 })
                 .AddToCompositeDisposable(_disposable);
 

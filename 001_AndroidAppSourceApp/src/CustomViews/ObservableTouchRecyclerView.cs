@@ -7,8 +7,9 @@ using AndroidX.RecyclerView.Widget;
 namespace AndroidApp.Source.CustomViews
 {
     /// <summary>
-    /// A RecyclerView that hands its intercepted and own touch events to the handlers set on it;
-    /// without a handler the RecyclerView's own handling runs.
+    /// A RecyclerView that hands its intercepted and own touch events to the handlers set on it
+    /// first; an event a handler does not take goes on to the RecyclerView's own handling, so the
+    /// list still scrolls up and down.
     /// </summary>
     public class ObservableTouchRecyclerView : RecyclerView
     {
@@ -31,12 +32,12 @@ namespace AndroidApp.Source.CustomViews
 
         public override bool OnInterceptTouchEvent(MotionEvent ev)
         {
-            return _onInterceptTouchEvent?.Invoke(this, ev) ?? base.OnInterceptTouchEvent(ev);
+            return _onInterceptTouchEvent?.Invoke(this, ev) == true || base.OnInterceptTouchEvent(ev);
         }
 
         public override bool OnTouchEvent(MotionEvent e)
         {
-            return _onTouchEvent?.Invoke(this, e) ?? base.OnTouchEvent(e);
+            return _onTouchEvent?.Invoke(this, e) == true || base.OnTouchEvent(e);
         }
     }
 }

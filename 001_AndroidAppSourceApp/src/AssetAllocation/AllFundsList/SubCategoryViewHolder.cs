@@ -1,4 +1,5 @@
 using Android.Views;
+using AndroidApp.Resources;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using Shared.Source.App.AssetAllocation.AllFundsList;
@@ -6,7 +7,7 @@ using Shared.Source.App.AssetAllocation.AllFundsList;
 namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
 {
     /// <summary>
-    /// Row holder for a subcategory of the all-funds list, showing its name.
+    /// Row holder for a subcategory of the all-funds list, showing its name above its investments.
     /// </summary>
     public class SubCategoryViewHolder : RecyclerView.ViewHolder
     {
@@ -14,12 +15,17 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
 
         public static SubCategoryViewHolder Inflate(ViewGroup parent)
         {
-            return new SubCategoryViewHolder(new AppCompatTextView(parent.Context));
+            var itemView = LayoutInflater.From(parent.Context)
+                .Inflate(Resource.Layout.fragment_all_funds_list_sub_category_row,
+                    parent,
+                    false);
+
+            return new SubCategoryViewHolder(itemView);
         }
 
-        private SubCategoryViewHolder(AppCompatTextView itemView) : base(itemView)
+        private SubCategoryViewHolder(View itemView) : base(itemView)
         {
-            _name = itemView;
+            _name = itemView.FindViewById<AppCompatTextView>(Resource.Id.all_funds_list_sub_category_name_text_view);
         }
 
         public void BindToItemData(IAllFundsListItem data)

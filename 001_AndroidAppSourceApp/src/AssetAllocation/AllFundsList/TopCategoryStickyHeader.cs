@@ -1,4 +1,5 @@
 using System;
+using Android.Views;
 using Shared.Source.App.AssetAllocation.AllFundsList;
 
 namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
@@ -12,12 +13,51 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
         private readonly Action<TopCategoryViewHolder, int> _bindItem;
         private readonly Func<int, IAllFundsListItem> _getItem;
         private readonly IObservable<int> _horizontalScroll;
+        private TopCategoryViewHolder? _holder;
+        private IAllFundsListItem? _boundItem;
 
         public TopCategoryStickyHeader(Action<TopCategoryViewHolder, int> bindItem, Func<int, IAllFundsListItem> getItem, IObservable<int> horizontalScroll)
         {
             _bindItem = bindItem;
             _getItem = getItem;
             _horizontalScroll = horizontalScroll;
+        }
+
+        /// <summary>
+        /// The offset the header's columns are scrolled to, shared with the rows.
+        /// </summary>
+        public IObservable<int> HorizontalScroll => _horizontalScroll;
+
+        /// <summary>
+        /// The position of the top category that the item at this position belongs to, or -1
+        /// when no top category comes at or before it.
+        /// </summary>
+        public int GetHeaderPosition(int itemPosition)
+        {
+            for (var position = itemPosition; position >= 0; position--)
+            {
+                if (_getItem(position) is TopCategory) return position;
+            }
+
+            return -1;
+        }
+
+        /// <summary>
+        /// One header view is made and reused; it is bound again only when another category comes
+        /// to the top.
+        /// </summary>
+        public View GetHeaderView(ViewGroup parent, int headerPosition)
+        {
+            _holder ??= TopCategoryViewHolder.Inflate(parent);
+
+            var item = _getItem(headerPosition);
+            if (!ReferenceEquals(item, _boundItem))
+            {
+                _bindItem(_holder, headerPosition);
+                _boundItem = item;
+            }
+
+            return _holder.ItemView;
         }
     }
 }

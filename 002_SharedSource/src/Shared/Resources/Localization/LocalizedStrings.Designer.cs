@@ -95,6 +95,12 @@ namespace Shared.Resources.Localization {
             }
         }
         
+        public static string AssetAllocation_SeeAllFunds_Button {
+            get {
+                return ResourceManager.GetString("AssetAllocation_SeeAllFunds_Button", resourceCulture);
+            }
+        }
+        
         public static string AssetAllocation_SubCategory_Annuity {
             get {
                 return ResourceManager.GetString("AssetAllocation_SubCategory_Annuity", resourceCulture);
