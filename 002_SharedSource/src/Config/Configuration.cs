@@ -6,7 +6,6 @@ namespace Shared.Source.Config
 	public enum Configuration
 	{
 		Local,
-		DevAlpha,
-		Production
+		DevAlpha
 	}
 }
