@@ -154,6 +154,58 @@ namespace AndroidApp
 			public const int all_funds_list_investment_return_10_year_text_view = 0x7f0b0069;
 			public const int all_funds_list_investment_since_inception_text_view = 0x7f0b006a;
 			public const int all_funds_list_investment_as_of_date_text_view = 0x7f0b006b;
+			public const int fund_details_balance_title = 0x7f0b006c;
+			public const int fund_details_benchmark_text = 0x7f0b006d;
+			public const int fund_details_category_color = 0x7f0b006e;
+			public const int fund_details_company_stock_as_of = 0x7f0b006f;
+			public const int fund_details_company_stock_high = 0x7f0b0070;
+			public const int fund_details_company_stock_high_title = 0x7f0b0071;
+			public const int fund_details_company_stock_low = 0x7f0b0072;
+			public const int fund_details_company_stock_low_title = 0x7f0b0073;
+			public const int fund_details_company_stock_price = 0x7f0b0074;
+			public const int fund_details_company_stock_price_title = 0x7f0b0075;
+			public const int fund_details_description_separator = 0x7f0b0076;
+			public const int fund_details_description_text = 0x7f0b0077;
+			public const int fund_details_disclaimers_text = 0x7f0b0078;
+			public const int fund_details_error_message = 0x7f0b0079;
+			public const int fund_details_error_title = 0x7f0b007a;
+			public const int fund_details_expense_ratio_info_button = 0x7f0b007b;
+			public const int fund_details_expense_ratio_value = 0x7f0b007c;
+			public const int fund_details_fact_sheet_link = 0x7f0b007d;
+			public const int fund_details_header = 0x7f0b007e;
+			public const int fund_details_list = 0x7f0b007f;
+			public const int fund_details_loading_background = 0x7f0b0080;
+			public const int fund_details_loading_spinner = 0x7f0b0081;
+			public const int fund_details_model_categories = 0x7f0b0082;
+			public const int fund_details_model_category_color = 0x7f0b0083;
+			public const int fund_details_model_category_name = 0x7f0b0084;
+			public const int fund_details_model_category_percent = 0x7f0b0085;
+			public const int fund_details_model_chart_title = 0x7f0b0086;
+			public const int fund_details_model_see_investments_button = 0x7f0b0087;
+			public const int fund_details_morningstar_rating = 0x7f0b0088;
+			public const int fund_details_name = 0x7f0b0089;
+			public const int fund_details_owned_label = 0x7f0b008a;
+			public const int fund_details_ownership_date = 0x7f0b008b;
+			public const int fund_details_ownership_percent = 0x7f0b008c;
+			public const int fund_details_ownership_row = 0x7f0b008d;
+			public const int fund_details_ownership_value = 0x7f0b008e;
+			public const int fund_details_performance_item_title = 0x7f0b008f;
+			public const int fund_details_performance_item_value = 0x7f0b0090;
+			public const int fund_details_performance_items = 0x7f0b0091;
+			public const int fund_details_performance_month_tab = 0x7f0b0092;
+			public const int fund_details_performance_quarter_tab = 0x7f0b0093;
+			public const int fund_details_price_row_date = 0x7f0b0094;
+			public const int fund_details_price_row_title = 0x7f0b0095;
+			public const int fund_details_price_row_value = 0x7f0b0096;
+			public const int fund_details_price_title = 0x7f0b0097;
+			public const int fund_details_prospectus_link = 0x7f0b0098;
+			public const int fund_details_rebalance_last = 0x7f0b0099;
+			public const int fund_details_rebalance_next = 0x7f0b009a;
+			public const int fund_details_shares_count = 0x7f0b009b;
+			public const int fund_details_sub_category = 0x7f0b009c;
+			public const int fund_details_ticker = 0x7f0b009d;
+			public const int fund_details_toolbar = 0x7f0b009e;
+			public const int fund_details_top_category = 0x7f0b009f;
 		}
 
 		public partial class Layout
@@ -175,11 +227,45 @@ namespace AndroidApp
 			public const int fragment_current_investments_list_sub_category_row = 0x7f0e000e;
 			public const int fragment_all_funds_list_investment_row = 0x7f0e000f;
 			public const int fragment_all_funds_list_sub_category_row = 0x7f0e0010;
+			public const int activity_fund_details = 0x7f0e0011;
+			public const int fund_details_benchmark_row = 0x7f0e0012;
+			public const int fund_details_company_stock_row = 0x7f0e0013;
+			public const int fund_details_description_row = 0x7f0e0014;
+			public const int fund_details_disclaimers_row = 0x7f0e0015;
+			public const int fund_details_error_row = 0x7f0e0016;
+			public const int fund_details_expense_ratio_row = 0x7f0e0017;
+			public const int fund_details_links_row = 0x7f0e0018;
+			public const int fund_details_model_category_item = 0x7f0e0019;
+			public const int fund_details_model_chart_row = 0x7f0e001a;
+			public const int fund_details_morningstar_row = 0x7f0e001b;
+			public const int fund_details_performance_item = 0x7f0e001c;
+			public const int fund_details_performance_row = 0x7f0e001d;
+			public const int fund_details_price_row = 0x7f0e001e;
+			public const int fund_details_rebalance_row = 0x7f0e001f;
+			public const int fund_details_shares_row = 0x7f0e0020;
 		}
 
 		public partial class Menu
 		{
 			public const int investment_filter = 0x7f100000;
+		}
+
+		public partial class String
+		{
+			public const int fund_details_balance = 0x7f130000;
+			public const int fund_details_expense_ratio = 0x7f130001;
+			public const int fund_details_expense_ratio_info = 0x7f130002;
+			public const int fund_details_fact_sheet = 0x7f130003;
+			public const int fund_details_fund_info = 0x7f130004;
+			public const int fund_details_last_rebalance = 0x7f130005;
+			public const int fund_details_month_tab = 0x7f130006;
+			public const int fund_details_morningstar = 0x7f130007;
+			public const int fund_details_next_rebalance = 0x7f130008;
+			public const int fund_details_owned = 0x7f130009;
+			public const int fund_details_performance_disclosures = 0x7f13000a;
+			public const int fund_details_prospectus = 0x7f13000b;
+			public const int fund_details_quarter_tab = 0x7f13000c;
+			public const int fund_details_shares = 0x7f13000d;
 		}
 
 		public partial class Style

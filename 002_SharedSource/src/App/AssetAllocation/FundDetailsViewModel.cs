@@ -255,8 +255,8 @@ namespace Shared.Source.App.AssetAllocation
                 .CombineLatest(GetAssetAllocationObservable())
                 .Subscribe(data =>
                 {
-                    //Tells the header data what it needs to map
-                    _fundOverviewData.OnNext(data.Item2);
+                    //Tells the header data what it needs to map; a fund the member doesn't hold has no overview
+                    _fundOverviewData.OnNext(data.Item2 ?? new FundOverview { Fund = new Fund() });
                     _fundDetailsData.OnNext(data.Item1);
                     // A successful fund load clears any earlier network error shown by the view.
                     RefreshErrorState();

@@ -11,6 +11,7 @@ namespace Shared.Source.App.AssetAllocation.FundDetails
 	{
 		public readonly bool ShowFactSheet;
 		public readonly bool ShowProspectus;
+		public bool IsDalviTec => _isDalviTec;
 
 		private readonly bool _isDalviTec;
 		private readonly Action<bool> _onFactSheetLinkPressed;
