@@ -255,7 +255,7 @@ namespace Shared.Tests
 
 			_standIn.Repository.SetSelectedPlanIid(63003);
 			Load(_vm.ViewDidShow);
-			Shows("F03,F06,F09", 3, State.Default);
+			Shows("F14,F03,F06,F09", 4, State.Default);
 			_vm.OnDisclaimerLinkPressed();
 			Assert.Single(html);
 		}

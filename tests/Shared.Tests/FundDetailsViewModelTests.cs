@@ -135,6 +135,23 @@ namespace Shared.Tests
 		}
 
 		[Fact]
+		public void ModelFundNotHeld_HidesTheOwnershipRow()
+		{
+			Open("F14", plan: 63003);
+
+			Assert.Equal(FundName.FundOwnershipType.NotOwned, Latest(_vm.FundNameData).OwnershipType);
+			Assert.False(Latest(_vm.OwnershipData).ShowOwnershipRow);
+		}
+
+		[Fact]
+		public void RebalanceDateOf1January1900_ShowsNotAvailable()
+		{
+			var rebalance = Open("F14", plan: 63003).OfType<ModelRebalanceRow>().Single();
+
+			Assert.Equal((LocalizedStrings.NotAvailable, "09/30/2025"), (rebalance.LastRebalanceDate, rebalance.NextRebalanceDate));
+		}
+
+		[Fact]
 		public void CompanyStock_ShowsThe52WeekHighAndLow()
 		{
 			var row = Open("F11").OfType<CompanyStockPriceRow>().Single();
@@ -202,6 +219,22 @@ namespace Shared.Tests
 
 			Assert.Equal(ErrorState.NetworkError, error.Result);
 			Assert.Equal(new[] { false, true, false }, _loading);
+		}
+
+		[Fact]
+		public void ShownAgain_TurnsLoadingOnEachTime()
+		{
+			_standIn.SignIn(StandIn.Avery, StandIn.AveryPassword, 41001);
+			// Kept between shows, as the Android screen keeps it from OnStart to OnStop; later shows fire it more than once.
+			using var screen = Start("F04").DataUpdated.Subscribe();
+			var loaded = _vm.Loading.SkipWhile(x => !x).FirstAsync(x => !x).Timeout(Wait).ToTask();
+			_vm.ViewDidShow();
+			loaded.Wait();
+
+			_vm.ViewDidShow();
+			_vm.ViewDidShow();
+
+			Assert.Equal(3, _loading.ToArray().Count(x => x));
 		}
 
 		[Fact]

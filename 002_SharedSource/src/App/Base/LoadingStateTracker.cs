@@ -7,8 +7,9 @@ namespace Shared.Source.App.Base
 {
 	/// <summary>
 	/// Counts the requests in flight: each start calls Increment and each end Decrement, and
-	/// loading is on while there have been more starts than ends. IsLoadingObservable replays
-	/// the current state and emits only changes.
+	/// loading is on while there have been more starts than ends. An end with nothing in flight
+	/// (a load ended twice) is ignored, so the next start turns loading on again.
+	/// IsLoadingObservable replays the current state and emits only changes.
 	/// </summary>
 	public class LoadingStateTracker
 	{
@@ -26,7 +27,13 @@ namespace Shared.Source.App.Base
 
 		public void Decrement()
 		{
-			_isLoading.OnNext(Interlocked.Decrement(ref _count) > 0);
+			int count;
+			do
+			{
+				count = Volatile.Read(ref _count);
+			}
+			while (count > 0 && Interlocked.CompareExchange(ref _count, count - 1, count) != count);
+			_isLoading.OnNext(count > 1);
 		}
 	}
 }
