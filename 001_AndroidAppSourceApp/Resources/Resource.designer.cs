@@ -113,7 +113,6 @@ namespace AndroidApp
 			public const int otherCategoryFilterTitle = 0x7f0b0040;
 			public const int otherCategoryFilterToggle = 0x7f0b0041;
 			public const int otherCategoryTitleClickableLink = 0x7f0b0042;
-			public const int plain_title = 0x7f0b0043;
 			public const int plain_toolbar = 0x7f0b0044;
 			public const int planning_icon = 0x7f0b0045;
 			public const int planning_label = 0x7f0b0046;

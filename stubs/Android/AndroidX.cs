@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -19,33 +18,15 @@ namespace AndroidX.Fragment.App
 	/// </summary>
 	public class Fragment : Java.Lang.Object
 	{
-		bool _created;
 		internal Life State;
 		internal int ContainerId;
 		internal FragmentManager? Manager;
 
 		public FragmentActivity? Activity { get; private set; }
-		public Context? Context => Activity;
 		public View? View { get; private set; }
 		public string? Tag { get; internal set; }
 
-		public FragmentActivity RequireActivity() => Activity ?? throw new InvalidOperationException($"IllegalStateException: Fragment {GetType().Name} not attached to an activity.");
-
-		public Context RequireContext() => RequireActivity();
-
-		public virtual void OnAttach(Context context)
-		{
-		}
-
-		public virtual void OnCreate(Bundle? savedInstanceState)
-		{
-		}
-
 		public virtual View? OnCreateView(LayoutInflater inflater, ViewGroup? container, Bundle? savedInstanceState) => null;
-
-		public virtual void OnViewCreated(View view, Bundle? savedInstanceState)
-		{
-		}
 
 		public virtual void OnStart()
 		{
@@ -63,14 +44,6 @@ namespace AndroidX.Fragment.App
 		{
 		}
 
-		public virtual void OnDestroyView()
-		{
-		}
-
-		public virtual void OnDestroy()
-		{
-		}
-
 		internal void MoveTo(Life target, bool destroy)
 		{
 			var host = Manager!.Host;
@@ -80,12 +53,6 @@ namespace AndroidX.Fragment.App
 				{
 					case Life.None:
 						Activity = host;
-						if (!_created)
-						{
-							OnAttach(host);
-							OnCreate(null);
-							_created = true;
-						}
 						var container = host.FindViewById(ContainerId) as ViewGroup
 							?? throw new InvalidOperationException($"IllegalArgumentException: No view found for id 0x{ContainerId:x} ({Res.IdName(ContainerId)}) for fragment {GetType().Name}");
 						View = OnCreateView(host.LayoutInflater, container, null);
@@ -93,7 +60,6 @@ namespace AndroidX.Fragment.App
 						{
 							container.AddView(View);
 							container.HostsFragments = true;
-							OnViewCreated(View, null);
 						}
 						State = Life.Created;
 						break;
@@ -120,17 +86,13 @@ namespace AndroidX.Fragment.App
 						State = Life.Created;
 						break;
 					default:
-						OnDestroyView();
 						View?.Parent?.RemoveView(View);
 						View = null;
 						State = Life.None;
 						break;
 				}
 			}
-			if (!destroy || !_created) return;
-			OnDestroy();
-			_created = false;
-			Activity = null;
+			if (destroy) Activity = null;
 		}
 	}
 
@@ -153,32 +115,28 @@ namespace AndroidX.Fragment.App
 
 	public class FragmentManager : Java.Lang.Object
 	{
-		public const int PopBackStackInclusive = 1;
 		internal readonly FragmentActivity Host;
 		internal readonly List<Fragment> Added = new();
-		internal readonly List<(string? Name, List<(bool Add, Fragment Fragment)> Ops)> BackStack = new();
+		internal readonly List<(string? Name, List<Fragment> Fragments)> BackStack = new();
 
 		internal FragmentManager(FragmentActivity host) => Host = host;
 
 		public virtual IList<Fragment> Fragments => Added.ToList();
 		public virtual int BackStackEntryCount => BackStack.Count;
 
-		public virtual Fragment? FindFragmentByTag(string? tag) =>
-			Added.LastOrDefault(f => f.Tag == tag) ?? BackStack.SelectMany(b => b.Ops).Select(o => o.Fragment).LastOrDefault(f => f.Tag == tag);
+		public virtual Fragment? FindFragmentByTag(string? tag) => Added.LastOrDefault(f => f.Tag == tag);
 
 		public virtual FragmentTransaction BeginTransaction() => new(this);
-
-		public virtual void PopBackStack() => Platform.Looper.Enqueue(() => PopBackStackImmediate());
 
 		public virtual bool PopBackStackImmediate() => Pop(BackStack.Count - 1);
 
 		/// <summary>
-		/// Pops the entries above the last one with that name, and that one too with PopBackStackInclusive.
+		/// Pops the entries above the last one with that name; that entry stays, as flags 0 asks.
 		/// </summary>
 		public virtual bool PopBackStackImmediate(string? name, int flags)
 		{
-			var i = name == null ? BackStack.Count - 1 : BackStack.FindLastIndex(b => b.Name == name);
-			return i >= 0 && Pop((flags & PopBackStackInclusive) != 0 ? i : i + 1);
+			var i = BackStack.FindLastIndex(b => b.Name == name);
+			return i >= 0 && Pop(i + 1);
 		}
 
 		bool Pop(int from)
@@ -186,24 +144,22 @@ namespace AndroidX.Fragment.App
 			if (from < 0 || from >= BackStack.Count) return false;
 			while (BackStack.Count > from)
 			{
-				var ops = BackStack[^1].Ops;
+				var fragments = BackStack[^1].Fragments;
 				BackStack.RemoveAt(BackStack.Count - 1);
-				for (var i = ops.Count - 1; i >= 0; i--) Run(!ops[i].Add, ops[i].Fragment, false);
+				for (var i = fragments.Count - 1; i >= 0; i--)
+				{
+					Added.Remove(fragments[i]);
+					fragments[i].MoveTo(Life.None, true);
+				}
 			}
 			return true;
 		}
 
-		internal void Run(bool add, Fragment fragment, bool keep)
+		internal void Add(Fragment fragment)
 		{
-			if (add)
-			{
-				Added.Add(fragment);
-				fragment.Manager = this;
-				fragment.MoveTo(Host.State, false);
-				return;
-			}
-			Added.Remove(fragment);
-			fragment.MoveTo(Life.None, !keep);
+			Added.Add(fragment);
+			fragment.Manager = this;
+			fragment.MoveTo(Host.State, false);
 		}
 
 		internal void MoveAll(Life state, bool destroy)
@@ -213,22 +169,22 @@ namespace AndroidX.Fragment.App
 	}
 
 	/// <summary>
-	/// Commit runs the operations on the main looper, as on Android; CommitNow runs them at once.
+	/// Commit adds the fragments on the main looper, as on Android; CommitNow adds them at once.
 	/// </summary>
 	public class FragmentTransaction : Java.Lang.Object
 	{
 		readonly FragmentManager _manager;
-		readonly List<(int Kind, int Container, Fragment Fragment, string? Tag)> _ops = new();
+		readonly List<(int Container, Fragment Fragment, string? Tag)> _added = new();
 		bool _addToBackStack;
 		string? _name;
 
 		internal FragmentTransaction(FragmentManager manager) => _manager = manager;
 
-		public virtual FragmentTransaction Add(int containerViewId, Fragment fragment, string? tag = null) => Op(0, containerViewId, fragment, tag);
-
-		public virtual FragmentTransaction Replace(int containerViewId, Fragment fragment, string? tag = null) => Op(1, containerViewId, fragment, tag);
-
-		public virtual FragmentTransaction Remove(Fragment fragment) => Op(2, 0, fragment, null);
+		public virtual FragmentTransaction Add(int containerViewId, Fragment fragment, string? tag = null)
+		{
+			_added.Add((containerViewId, fragment, tag));
+			return this;
+		}
 
 		public virtual FragmentTransaction AddToBackStack(string? name)
 		{
@@ -249,35 +205,13 @@ namespace AndroidX.Fragment.App
 
 		public virtual void CommitNow()
 		{
-			var ops = new List<(bool, Fragment)>();
-			foreach (var (kind, container, fragment, tag) in _ops)
+			foreach (var (container, fragment, tag) in _added)
 			{
-				if (kind == 1)
-				{
-					foreach (var old in _manager.Added.Where(f => f.ContainerId == container).ToList())
-					{
-						ops.Add((false, old));
-						_manager.Run(false, old, _addToBackStack);
-					}
-				}
-				if (kind == 2)
-				{
-					ops.Add((false, fragment));
-					_manager.Run(false, fragment, _addToBackStack);
-					continue;
-				}
 				fragment.ContainerId = container;
 				fragment.Tag = tag;
-				ops.Add((true, fragment));
-				_manager.Run(true, fragment, false);
+				_manager.Add(fragment);
 			}
-			if (_addToBackStack) _manager.BackStack.Add((_name, ops));
-		}
-
-		FragmentTransaction Op(int kind, int container, Fragment fragment, string? tag)
-		{
-			_ops.Add((kind, container, fragment, tag));
-			return this;
+			if (_addToBackStack) _manager.BackStack.Add((_name, _added.Select(a => a.Fragment).ToList()));
 		}
 	}
 }
@@ -286,31 +220,11 @@ namespace AndroidX.AppCompat.App
 {
 	public class AppCompatActivity : FragmentActivity
 	{
-		public ActionBar? SupportActionBar { get; private set; }
-
 		/// <summary>
-		/// A toolbar without a title takes the activity's label, as the action bar shows it.
+		/// Keeps nothing: the toolbar already shows its title, and the device hands a press of its navigation
+		/// button to the activity as the Home options item.
 		/// </summary>
 		public virtual void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar? toolbar)
-		{
-			SupportActionBar = toolbar == null ? null : new ActionBar(toolbar);
-			if (toolbar != null) toolbar.Title ??= GetType().GetCustomAttribute<ActivityAttribute>()?.Label;
-		}
-	}
-
-	public class ActionBar : Java.Lang.Object
-	{
-		internal readonly AndroidX.AppCompat.Widget.Toolbar Toolbar;
-
-		internal ActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) => Toolbar = toolbar;
-
-		public string? Title
-		{
-			get => Toolbar.Title;
-			set => Toolbar.Title = value;
-		}
-
-		public virtual void SetDisplayHomeAsUpEnabled(bool showHomeAsUp)
 		{
 		}
 	}
@@ -331,7 +245,6 @@ namespace AndroidX.AppCompat.App
 			readonly List<(int Which, string Text, EventHandler<DialogClickEventArgs>? Handler)> _buttons = new();
 			string? _title;
 			string? _message;
-			View? _view;
 			bool _cancelable = true;
 
 			public Builder(Context context) => _context = context;
@@ -341,8 +254,6 @@ namespace AndroidX.AppCompat.App
 			public Builder SetMessage(string? message) => Set(() => _message = message);
 
 			public Builder SetMessage(Java.Lang.ICharSequence? message) => Set(() => _message = message?.ToString());
-
-			public Builder SetView(View? view) => Set(() => _view = view);
 
 			public Builder SetCancelable(bool cancelable) => Set(() => _cancelable = cancelable);
 
@@ -358,13 +269,12 @@ namespace AndroidX.AppCompat.App
 				var root = new LinearLayout(_context);
 				if (_title != null) root.AddView(new AndroidX.AppCompat.Widget.AppCompatTextView(_context) { Id = Res.Id("alertTitle"), Text = _title });
 				if (_message != null) root.AddView(new AndroidX.AppCompat.Widget.AppCompatTextView(_context) { Id = Res.Id("message"), Text = _message });
-				if (_view != null) root.AddView(_view);
 				foreach (var (which, text, handler) in _buttons.OrderByDescending(b => b.Which))
 				{
 					var button = new AndroidX.AppCompat.Widget.AppCompatButton(_context) { Id = Res.Id("button" + -which), Text = text };
 					button.Click += (sender, e) =>
 					{
-						handler?.Invoke(dialog, new DialogClickEventArgs(which));
+						handler?.Invoke(dialog, new DialogClickEventArgs());
 						dialog.Dismiss();
 					};
 					root.AddView(button);
@@ -417,16 +327,6 @@ namespace AndroidX.RecyclerView.Widget
 			adapter?.Views.Add(this);
 			RequestLayout();
 		}
-
-		public Adapter? GetAdapter() => _adapter;
-
-		public virtual void SetLayoutManager(LayoutManager? layout)
-		{
-			_layout = layout;
-			RequestLayout();
-		}
-
-		public LayoutManager? GetLayoutManager() => _layout;
 
 		public virtual void AddItemDecoration(ItemDecoration decor)
 		{
@@ -506,8 +406,6 @@ namespace AndroidX.RecyclerView.Widget
 			{
 				foreach (var view in Views) view.RequestLayout();
 			}
-
-			public void NotifyItemChanged(int position) => NotifyDataSetChanged();
 		}
 
 		public abstract class ViewHolder : Java.Lang.Object
@@ -536,14 +434,7 @@ namespace AndroidX.RecyclerView.Widget
 
 	public class LinearLayoutManager : RecyclerView.LayoutManager
 	{
-		public const int Horizontal = 0;
-		public const int Vertical = 1;
-
 		public LinearLayoutManager(Context context)
-		{
-		}
-
-		public LinearLayoutManager(Context context, int orientation, bool reverseLayout)
 		{
 		}
 	}
@@ -572,7 +463,6 @@ namespace Google.Android.Material.BottomSheet
 	{
 		public const int StateExpanded = 3;
 		public const int StateCollapsed = 4;
-		public const int StateHidden = 5;
 
 		public virtual int State { get; set; } = StateCollapsed;
 
@@ -588,8 +478,6 @@ namespace AndroidX.Biometric
 	public class BiometricManager : Java.Lang.Object
 	{
 		public const int BiometricSuccess = 0;
-		public const int BiometricErrorHwUnavailable = 1;
-		public const int BiometricErrorNoneEnrolled = 11;
 		public const int BiometricErrorNoHardware = 12;
 
 		public static BiometricManager From(Context context) => new();
@@ -599,8 +487,6 @@ namespace AndroidX.Biometric
 		public static class Authenticators
 		{
 			public const int BiometricStrong = 15;
-			public const int BiometricWeak = 255;
-			public const int DeviceCredential = 32768;
 		}
 	}
 }

@@ -23,9 +23,9 @@ namespace Android
 
 namespace Android.Content.PM
 {
-	public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+	public enum LaunchMode { SingleTop = 1 }
 
-	public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+	public enum ScreenOrientation { Portrait = 1 }
 }
 
 namespace Android.Content
@@ -33,24 +33,18 @@ namespace Android.Content
 	[Flags]
 	public enum ActivityFlags
 	{
-		ClearTask = 32768,
 		ClearTop = 67108864,
 		NewTask = 268435456,
-		SingleTop = 536870912,
 	}
 
 	public abstract class Context : Java.Lang.Object
 	{
 		public const string InputMethodService = "input_method";
 
-		public virtual Context ApplicationContext => Platform.App!;
-
 		/// <summary>
 		/// An intent naming an activity class starts it on the device; any other intent is only printed to the log.
 		/// </summary>
 		public virtual void StartActivity(Intent intent) => Platform.Start(intent);
-
-		public void StartActivity(Type type) => StartActivity(new Intent(this, type));
 
 		public int GetColor(int id) => Res.Color(id);
 
@@ -74,10 +68,6 @@ namespace Android.Content
 		readonly Dictionary<string, object?> _extras = new();
 		internal Type? ComponentType;
 
-		public Intent()
-		{
-		}
-
 		public Intent(string? action) => Action = action;
 
 		public Intent(string? action, Android.Net.Uri? uri) : this(action) => Data = uri;
@@ -94,12 +84,6 @@ namespace Android.Content
 			return this;
 		}
 
-		public virtual Intent SetFlags(ActivityFlags flags)
-		{
-			Flags = flags;
-			return this;
-		}
-
 		public virtual Intent SetData(Android.Net.Uri? data)
 		{
 			Data = data;
@@ -108,11 +92,8 @@ namespace Android.Content
 
 		public virtual Intent PutExtra(string name, string? value) => Put(name, value);
 		public virtual Intent PutExtra(string name, int value) => Put(name, value);
-		public virtual Intent PutExtra(string name, bool value) => Put(name, value);
-		public virtual bool HasExtra(string name) => _extras.ContainsKey(name);
 		public virtual string? GetStringExtra(string name) => _extras.GetValueOrDefault(name) as string;
 		public virtual int GetIntExtra(string name, int defaultValue) => _extras.GetValueOrDefault(name) is int i ? i : defaultValue;
-		public virtual bool GetBooleanExtra(string name, bool defaultValue) => _extras.GetValueOrDefault(name) is bool b ? b : defaultValue;
 
 		Intent Put(string name, object? value)
 		{
@@ -123,9 +104,6 @@ namespace Android.Content
 
 	public class DialogClickEventArgs : EventArgs
 	{
-		public DialogClickEventArgs(int which) => Which = which;
-
-		public int Which { get; }
 	}
 }
 
@@ -134,24 +112,16 @@ namespace Android.App
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ApplicationAttribute : Attribute
 	{
-		public string? Label { get; set; }
-		public string? Icon { get; set; }
-		public string? Theme { get; set; }
-		public bool AllowBackup { get; set; }
 	}
 
 	/// <summary>
-	/// The device starts the class with MainLauncher = true; LaunchMode SingleTop and NoHistory act as on Android.
+	/// The device starts the class with MainLauncher = true; LaunchMode SingleTop acts as on Android.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ActivityAttribute : Attribute
 	{
-		public string? Label { get; set; }
-		public string? Icon { get; set; }
 		public string? Theme { get; set; }
 		public bool MainLauncher { get; set; }
-		public bool NoHistory { get; set; }
-		public bool Exported { get; set; }
 		public ScreenOrientation ScreenOrientation { get; set; }
 		public SoftInput WindowSoftInputMode { get; set; }
 		public LaunchMode LaunchMode { get; set; }
@@ -193,10 +163,6 @@ namespace Android.App
 		{
 		}
 
-		protected virtual void OnPause()
-		{
-		}
-
 		protected virtual void OnStop()
 		{
 		}
@@ -221,12 +187,6 @@ namespace Android.App
 			LayoutInflater.Inflate(layoutResID, Content, true);
 		}
 
-		public virtual void SetContentView(View? view)
-		{
-			Content.RemoveAllViews();
-			if (view != null) Content.AddView(view);
-		}
-
 		public virtual View? FindViewById(int id) => Content.FindViewById(id);
 
 		public T? FindViewById<T>(int id) where T : View => (T?)FindViewById(id);
@@ -239,23 +199,6 @@ namespace Android.App
 
 		public virtual void OverridePendingTransition(int enterAnim, int exitAnim)
 		{
-		}
-
-		/// <summary>
-		/// Builds the options menu again now when resumed, otherwise on the next resume.
-		/// </summary>
-		public void InvalidateOptionsMenu()
-		{
-			_menuBuilt = State == Life.Resumed;
-			if (!_menuBuilt) return;
-			var menu = new Menu();
-			OptionsMenu = OnCreateOptionsMenu(menu) ? menu : null;
-		}
-
-		public void RunOnUiThread(System.Action action)
-		{
-			if (Platform.Looper.IsMain) action();
-			else Platform.Looper.Enqueue(action);
 		}
 
 		internal virtual void FragmentsTo(Life state, bool destroy)
@@ -276,18 +219,23 @@ namespace Android.App
 			FragmentsTo(Life.Started, false);
 		}
 
+		/// <summary>
+		/// The options menu is built on the first resume.
+		/// </summary>
 		internal void DoResume()
 		{
 			OnResume();
 			State = Life.Resumed;
 			FragmentsTo(Life.Resumed, false);
-			if (!_menuBuilt) InvalidateOptionsMenu();
+			if (_menuBuilt) return;
+			_menuBuilt = true;
+			var menu = new Menu();
+			OptionsMenu = OnCreateOptionsMenu(menu) ? menu : null;
 		}
 
 		internal void DoPause()
 		{
 			FragmentsTo(Life.Started, false);
-			OnPause();
 			State = Life.Started;
 		}
 
@@ -328,7 +276,6 @@ namespace Android.App
 
 		public event EventHandler? ShowEvent;
 		public event EventHandler? DismissEvent;
-		public event EventHandler? CancelEvent;
 
 		public virtual void SetContentView(View view)
 		{
@@ -336,13 +283,7 @@ namespace Android.App
 			Decor.AddView(view);
 		}
 
-		public virtual void SetContentView(int layoutResID) => SetContentView(LayoutInflater.From(Context).Inflate(layoutResID, null)!);
-
 		public virtual View? FindViewById(int id) => Decor.FindViewById(id);
-
-		public T? FindViewById<T>(int id) where T : View => (T?)FindViewById(id);
-
-		public void SetCancelable(bool flag) => Cancelable = flag;
 
 		public virtual void Show()
 		{
@@ -360,10 +301,6 @@ namespace Android.App
 			Platform.Looper.Enqueue(() => DismissEvent?.Invoke(this, EventArgs.Empty));
 		}
 
-		public virtual void Cancel()
-		{
-			if (IsShowing) Platform.Looper.Enqueue(() => CancelEvent?.Invoke(this, EventArgs.Empty));
-			Dismiss();
-		}
+		public virtual void Cancel() => Dismiss();
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in of the Android platform: Java.Lang, graphics, Uri, Bundle, text and HTML, the log, Xamarin.Essentials.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -15,12 +14,6 @@ namespace Java.Lang
 
 		public void Dispose()
 		{
-			Dispose(true);
-			GC.SuppressFinalize(this);
-		}
-
-		protected virtual void Dispose(bool disposing)
-		{
 		}
 	}
 
@@ -31,7 +24,6 @@ namespace Java.Lang
 		internal Class(Type type) => _type = type;
 
 		public string? CanonicalName => _type.FullName;
-		public string SimpleName => _type.Name;
 	}
 
 	public interface ICharSequence
@@ -48,7 +40,6 @@ namespace Android.Graphics
 		public Color(int argb) => _argb = argb;
 
 		public static Color White => new(-1);
-		public static Color Transparent => new(0);
 
 		public int ToArgb() => _argb;
 	}
@@ -127,16 +118,12 @@ namespace Android.Text
 		public override string ToString() => _text;
 	}
 
-	public enum FromHtmlOptions { ModeLegacy = 0, ModeCompact = 63 }
-
 	/// <summary>
 	/// Turns HTML into its displayed text: tags dropped, entities decoded, line and paragraph breaks kept.
 	/// </summary>
 	public class Html : Java.Lang.Object
 	{
-		public static ISpanned FromHtml(string source) => FromHtml(source, FromHtmlOptions.ModeLegacy);
-
-		public static ISpanned FromHtml(string source, FromHtmlOptions flags)
+		public static ISpanned FromHtml(string source)
 		{
 			const RegexOptions ignoreCase = RegexOptions.IgnoreCase | RegexOptions.Singleline;
 			var text = Regex.Replace(source ?? "", @"<(style|script)\b.*?</\1>", "", ignoreCase);
@@ -149,34 +136,6 @@ namespace Android.Text
 			return new SpannableString(text.Trim());
 		}
 	}
-
-	public class TextChangedEventArgs : EventArgs
-	{
-		public TextChangedEventArgs(System.Collections.Generic.IEnumerable<char>? text, int start, int before, int after)
-		{
-			Text = text;
-			Start = start;
-			BeforeCount = before;
-			AfterCount = after;
-		}
-
-		public System.Collections.Generic.IEnumerable<char>? Text { get; }
-		public int Start { get; }
-		public int BeforeCount { get; }
-		public int AfterCount { get; }
-	}
-}
-
-namespace Android.Text.Method
-{
-	public interface IMovementMethod
-	{
-	}
-
-	public class LinkMovementMethod : Java.Lang.Object, IMovementMethod
-	{
-		public static IMovementMethod Instance { get; } = new LinkMovementMethod();
-	}
 }
 
 namespace Android.Util
@@ -186,10 +145,8 @@ namespace Android.Util
 	/// </summary>
 	public static class Log
 	{
-		public static int Verbose(string tag, string msg) => Write("V", tag, msg);
 		public static int Debug(string tag, string msg) => Write("D", tag, msg);
 		public static int Info(string tag, string msg) => Write("I", tag, msg);
-		public static int Warn(string tag, string msg) => Write("W", tag, msg);
 		public static int Error(string tag, string msg) => Write("E", tag, msg);
 
 		static int Write(string level, string tag, string msg)
@@ -201,7 +158,6 @@ namespace Android.Util
 
 	public interface IAttributeSet
 	{
-		string? GetAttributeValue(string? namespaceURI, string name);
 	}
 }
 
@@ -209,14 +165,12 @@ namespace Xamarin.Essentials
 {
 	public static class MainThread
 	{
-		public static bool IsMainThread => Platform.Looper.IsMain;
-
 		/// <summary>
 		/// Runs the action at once on the main thread; from any other thread it is queued on the main looper.
 		/// </summary>
 		public static void BeginInvokeOnMainThread(System.Action action)
 		{
-			if (IsMainThread) action();
+			if (Platform.Looper.IsMain) action();
 			else Platform.Looper.Enqueue(action);
 		}
 	}
@@ -232,9 +186,6 @@ namespace Xamarin.Essentials
 		public static void Set(string key, string? value) => Platform.Preferences[key] = value;
 		public static void Set(string key, bool value) => Platform.Preferences[key] = value;
 		public static void Set(string key, int value) => Platform.Preferences[key] = value;
-		public static bool ContainsKey(string key) => Platform.Preferences.ContainsKey(key);
-		public static void Remove(string key) => Platform.Preferences.Remove(key);
-		public static void Clear() => Platform.Preferences.Clear();
 	}
 
 	public static class SecureStorage
@@ -248,8 +199,6 @@ namespace Xamarin.Essentials
 		}
 
 		public static bool Remove(string key) => Platform.Secure.Remove(key);
-
-		public static void RemoveAll() => Platform.Secure.Clear();
 	}
 
 	/// <summary>
@@ -258,7 +207,6 @@ namespace Xamarin.Essentials
 	public static class AppInfo
 	{
 		public static string PackageName => Res.ManifestAttr("package") ?? Platform.AppAssembly?.GetName().Name ?? "";
-		public static string Name => Res.Text(Res.Manifest?.Elements().FirstOrDefault(e => e.Name.LocalName == "application") is { } a ? Res.Attr(a, "label") : null) ?? PackageName;
 		public static string VersionString => Res.ManifestAttr("versionName") ?? "1.0";
 		public static string BuildString => Res.ManifestAttr("versionCode") ?? "1";
 	}

@@ -286,10 +286,7 @@ namespace AndroidStub
 		static void Launch(Intent intent)
 		{
 			var type = intent.ComponentType!;
-			var attribute = type.GetCustomAttribute<ActivityAttribute>();
-			var singleTop = intent.Flags.HasFlag(ActivityFlags.SingleTop) || attribute?.LaunchMode == LaunchMode.SingleTop;
-			if (intent.Flags.HasFlag(ActivityFlags.ClearTask))
-				foreach (var a in Stack.AsEnumerable().Reverse().ToList()) Destroy(a);
+			var singleTop = type.GetCustomAttribute<ActivityAttribute>()?.LaunchMode == LaunchMode.SingleTop;
 			var existing = intent.Flags.HasFlag(ActivityFlags.ClearTop) ? Stack.LastOrDefault(a => a.GetType() == type) : null;
 			if (existing != null)
 			{
@@ -323,9 +320,7 @@ namespace AndroidStub
 				activity.DoStart();
 				activity.DoResume();
 			}
-			if (previous == null || !Stack.Contains(previous)) return;
-			previous.DoStop();
-			if (previous.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true) Destroy(previous);
+			if (previous != null && Stack.Contains(previous)) previous.DoStop();
 		}
 
 		internal static void Finish(Activity activity) => Looper.Enqueue(() =>

@@ -15,13 +15,13 @@ namespace Android.Views
 {
 	public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
-	public enum ImportantForAccessibility { Auto = 0, Yes = 1, No = 2, NoHideDescendants = 4 }
+	public enum ImportantForAccessibility { Yes = 1, No = 2, NoHideDescendants = 4 }
 
-	public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
+	public enum MotionEventActions { Down = 0, Up = 1, Move = 2 }
 
-	public enum SoftInput { AdjustResize = 16, AdjustPan = 32 }
+	public enum SoftInput { AdjustPan = 32 }
 
-	public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = -2147483648 }
+	public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824 }
 
 	public class View : Java.Lang.Object
 	{
@@ -63,7 +63,6 @@ namespace Android.Views
 		public bool IsFocused => Platform.Focused == this;
 
 		public event EventHandler? Click;
-		public event EventHandler<FocusChangeEventArgs>? FocusChange;
 
 		internal virtual bool Clickable => _listener != null || Click != null;
 
@@ -127,14 +126,9 @@ namespace Android.Views
 			return true;
 		}
 
-		public void ClearFocus()
+		internal virtual void OnFocus(bool hasFocus)
 		{
-			if (!IsFocused) return;
-			Platform.Focused = null;
-			OnFocus(false);
 		}
-
-		internal virtual void OnFocus(bool hasFocus) => FocusChange?.Invoke(this, new FocusChangeEventArgs(hasFocus));
 
 		public virtual bool OnTouchEvent(MotionEvent e) => false;
 
@@ -231,14 +225,9 @@ namespace Android.Views
 			public const int MatchParent = -1;
 			public const int WrapContent = -2;
 
-			public LayoutParams(int width, int height)
-			{
-				Width = width;
-				Height = height;
-			}
+			public LayoutParams(int width) => Width = width;
 
 			public int Width { get; set; }
-			public int Height { get; set; }
 		}
 	}
 
@@ -247,11 +236,10 @@ namespace Android.Views
 		internal MotionEvent(MotionEventActions action, float x)
 		{
 			Action = action;
-			X = RawX = x;
+			RawX = x;
 		}
 
 		public MotionEventActions Action { get; }
-		public float X { get; }
 		public float RawX { get; }
 	}
 
@@ -303,9 +291,8 @@ namespace Android.Views
 			}
 			if (!tag.Contains('.') && char.IsLower(tag[0])) return Enumerable.Empty<View>();
 			var type = Resolve(tag);
-			var attrs = new Attributes(e);
 			var ctor = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
-			var view = (View)Platform.New(type, ctor != null ? new object?[] { Context, attrs } : new object?[] { Context });
+			var view = (View)Platform.New(type, ctor != null ? new object?[] { Context, null } : new object?[] { Context });
 			Apply(view, e);
 			view.Inflated(name => Res.Attr(e, name));
 			if (view is ViewGroup group)
@@ -333,39 +320,26 @@ namespace Android.Views
 			var description = Res.Attr(e, "contentDescription");
 			if (description != null) view.ContentDescription = Res.Text(description);
 			if (Res.Attr(e, "enabled") == "false") view.Enabled = false;
-			var (width, height) = (Res.Attr(e, "layout_width"), Res.Attr(e, "layout_height"));
-			if (width != null || height != null) view.LayoutParameters = new ViewGroup.LayoutParams(Size(width), Size(height));
+			var width = Res.Attr(e, "layout_width");
+			if (width != null) view.LayoutParameters = new ViewGroup.LayoutParams(Size(width));
 		}
 
-		static int Size(string? size) => size switch
+		static int Size(string size) => size switch
 		{
 			"match_parent" or "fill_parent" => ViewGroup.LayoutParams.MatchParent,
-			null or "wrap_content" => ViewGroup.LayoutParams.WrapContent,
+			"wrap_content" => ViewGroup.LayoutParams.WrapContent,
 			_ => (int)float.Parse(size.TrimEnd('d', 'i', 'p', 's', 'x'), System.Globalization.CultureInfo.InvariantCulture),
 		};
-
-		sealed class Attributes : Java.Lang.Object, IAttributeSet
-		{
-			readonly XElement _e;
-
-			internal Attributes(XElement e) => _e = e;
-
-			public string? GetAttributeValue(string? namespaceURI, string name) =>
-				_e.Attributes().FirstOrDefault(a => a.Name.LocalName == name && (namespaceURI == null || a.Name.NamespaceName == namespaceURI))?.Value;
-		}
 	}
 
 	public interface IMenu
 	{
-		IMenuItem? FindItem(int id);
-		int Size();
 	}
 
 	public interface IMenuItem
 	{
 		int ItemId { get; }
 		bool IsVisible { get; }
-		IMenuItem SetVisible(bool visible);
 	}
 
 	public class MenuInflater : Java.Lang.Object
@@ -396,10 +370,6 @@ namespace AndroidStub
 	internal sealed class Menu : Java.Lang.Object, IMenu
 	{
 		internal readonly List<MenuItem> Items = new();
-
-		public IMenuItem? FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id);
-
-		public int Size() => Items.Count;
 	}
 
 	internal sealed class MenuItem : Java.Lang.Object, IMenuItem
@@ -413,12 +383,6 @@ namespace AndroidStub
 		public int ItemId { get; }
 		internal string? Title { get; }
 		public bool IsVisible { get; internal set; } = true;
-
-		public IMenuItem SetVisible(bool visible)
-		{
-			IsVisible = visible;
-			return this;
-		}
 	}
 }
 
@@ -429,7 +393,7 @@ namespace Android.Views.Accessibility
 
 namespace Android.Views.InputMethods
 {
-	public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+	public enum HideSoftInputFlags { None = 0 }
 
 	public class InputMethodManager : Java.Lang.Object
 	{

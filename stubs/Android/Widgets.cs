@@ -3,8 +3,6 @@ using System;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using Android.Text;
-using Android.Text.Method;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
@@ -16,7 +14,6 @@ namespace Android.Widget
 	public class TextView : View
 	{
 		string _text = "";
-		ICharSequence? _formatted;
 		int? _textColor;
 
 		public TextView(Context context, IAttributeSet? attrs = null) : base(context, attrs)
@@ -26,26 +23,21 @@ namespace Android.Widget
 		public string? Text
 		{
 			get => _text;
-			set => Assign(value ?? "", null);
-		}
-
-		public ICharSequence? TextFormatted
-		{
-			get => _formatted ?? new SpannableString(_text);
-			set => Assign(value?.ToString() ?? "", value);
+			set
+			{
+				_text = value ?? "";
+				TextChanged?.Invoke(this, EventArgs.Empty);
+			}
 		}
 
 		public string? Hint { get; set; }
-		public IMovementMethod? MovementMethod { get; set; }
 
 		/// <summary>
 		/// Raised on every change of the text, by the user or by code, as a text watcher is on Android.
 		/// </summary>
-		public event EventHandler<TextChangedEventArgs>? TextChanged;
+		public event EventHandler? TextChanged;
 
-		public void SetText(string? text) => Text = text;
-
-		public void SetText(ICharSequence? text, BufferType type) => TextFormatted = text;
+		public void SetText(ICharSequence? text, BufferType type) => Text = text?.ToString();
 
 		/// <summary>
 		/// The colour last given to SetTextColor; black until then.
@@ -60,21 +52,13 @@ namespace Android.Widget
 		{
 		}
 
-		void Assign(string text, ICharSequence? formatted)
-		{
-			var before = _text.Length;
-			_text = text;
-			_formatted = formatted;
-			TextChanged?.Invoke(this, new TextChangedEventArgs(text, 0, before, text.Length));
-		}
-
 		internal override void Inflated(Func<string, string?> attr)
 		{
 			if (attr("text") is { } text) Text = Res.Text(text);
 			Hint = Res.Text(attr("hint"));
 		}
 
-		public enum BufferType { Normal, Spannable, Editable }
+		public enum BufferType { Spannable = 1 }
 	}
 
 	public class EditText : TextView
@@ -96,24 +80,11 @@ namespace Android.Widget
 	/// </summary>
 	public abstract class CompoundButton : Button
 	{
-		bool _checked;
-
 		protected CompoundButton(Context context, IAttributeSet? attrs = null) : base(context, attrs)
 		{
 		}
 
-		public virtual bool Checked
-		{
-			get => _checked;
-			set
-			{
-				if (_checked == value) return;
-				_checked = value;
-				CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
-			}
-		}
-
-		public event EventHandler<CheckedChangeEventArgs>? CheckedChange;
+		public bool Checked { get; set; }
 
 		internal override bool Clickable => true;
 
@@ -131,13 +102,6 @@ namespace Android.Widget
 			base.Inflated(attr);
 			Checked = attr("checked") == "true";
 		}
-
-		public class CheckedChangeEventArgs : EventArgs
-		{
-			public CheckedChangeEventArgs(bool isChecked) => IsChecked = isChecked;
-
-			public bool IsChecked { get; }
-		}
 	}
 
 	public class RadioButton : CompoundButton
@@ -152,13 +116,6 @@ namespace Android.Widget
 		}
 	}
 
-	public class Switch : CompoundButton
-	{
-		public Switch(Context context, IAttributeSet? attrs = null) : base(context, attrs)
-		{
-		}
-	}
-
 	public class ImageView : View
 	{
 		public ImageView(Context context, IAttributeSet? attrs = null) : base(context, attrs)
@@ -166,14 +123,6 @@ namespace Android.Widget
 		}
 
 		public void SetColorFilter(Color color)
-		{
-		}
-
-		public void SetImageResource(int resId)
-		{
-		}
-
-		public void SetImageDrawable(Drawable? drawable)
 		{
 		}
 	}
@@ -243,8 +192,8 @@ namespace Android.Widget
 		public virtual void SetQuery(string? query, bool submit)
 		{
 			Query = query ?? "";
-			QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(false, Query));
-			if (submit && Query.Trim().Length > 0) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(false, Query));
+			QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(Query));
+			if (submit && Query.Trim().Length > 0) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(Query));
 		}
 
 		internal override void OnFocus(bool hasFocus)
@@ -257,25 +206,15 @@ namespace Android.Widget
 
 		public class QueryTextChangeEventArgs : EventArgs
 		{
-			public QueryTextChangeEventArgs(bool handled, string newText)
-			{
-				Handled = handled;
-				NewText = newText;
-			}
+			public QueryTextChangeEventArgs(string newText) => NewText = newText;
 
-			public bool Handled { get; set; }
 			public string NewText { get; }
 		}
 
 		public class QueryTextSubmitEventArgs : EventArgs
 		{
-			public QueryTextSubmitEventArgs(bool handled, string query)
-			{
-				Handled = handled;
-				Query = query;
-			}
+			public QueryTextSubmitEventArgs(string query) => Query = query;
 
-			public bool Handled { get; set; }
 			public string Query { get; }
 		}
 	}
@@ -333,13 +272,10 @@ namespace AndroidX.AppCompat.Widget
 	}
 
 	/// <summary>
-	/// The navigation button runs its own listener when one is set; otherwise the activity that made this
-	/// toolbar its action bar gets the Home options item.
+	/// A press of the navigation button reaches the activity as the Home options item (the device's "menu home").
 	/// </summary>
 	public class Toolbar : ViewGroup
 	{
-		View.IOnClickListener? _navigation;
-
 		public Toolbar(Context context, IAttributeSet? attrs = null) : base(context, attrs)
 		{
 		}
@@ -348,29 +284,13 @@ namespace AndroidX.AppCompat.Widget
 		public Drawable? NavigationIcon { get; set; }
 		public string? NavigationContentDescription { get; set; }
 
-		public event EventHandler<NavigationClickEventArgs>? NavigationClick;
-
-		internal bool HasNavigationHandler => _navigation != null || NavigationClick != null;
-
 		public void SetTitleTextColor(int color)
 		{
 		}
 
 		public void SetNavigationIcon(int resId) => NavigationIcon = new Drawable();
 
-		public void SetNavigationOnClickListener(View.IOnClickListener? listener) => _navigation = listener;
-
-		internal void ClickNavigation()
-		{
-			_navigation?.OnClick(this);
-			NavigationClick?.Invoke(this, new NavigationClickEventArgs());
-		}
-
 		internal override void Inflated(Func<string, string?> attr) => Title = Res.Text(attr("title"));
-
-		public class NavigationClickEventArgs : EventArgs
-		{
-		}
 	}
 }
 

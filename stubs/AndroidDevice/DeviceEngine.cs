@@ -158,16 +158,15 @@ namespace AndroidDevice
 		}
 
 		/// <summary>
-		/// "home" is the toolbar's navigation button; other ids are items of the activity's options menu.
+		/// "home" is the toolbar's navigation button, which reaches the activity as the Home item; other ids are
+		/// items of the activity's options menu.
 		/// </summary>
 		string Menu(string id)
 		{
 			var activity = Platform.Top!;
 			if (id == "home")
 			{
-				var toolbar = Shown(activity.Content, 0).Select(s => s.View).OfType<Toolbar>().FirstOrDefault(t => t.HasNavigationHandler);
-				if (toolbar != null) toolbar.ClickNavigation();
-				else activity.OnOptionsItemSelected(new MenuItem(Android.Resource.Id.Home, null));
+				activity.OnOptionsItemSelected(new MenuItem(Android.Resource.Id.Home, null));
 				return "";
 			}
 			var item = activity.OptionsMenu?.Items.FirstOrDefault(i => i.IsVisible && Res.IdName(i.ItemId) == id)

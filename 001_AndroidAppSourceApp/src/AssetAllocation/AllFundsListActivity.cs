@@ -291,8 +291,6 @@ namespace AndroidApp.Source.App.AssetAllocation
                 })
                 .AddToCompositeDisposable(_disposable);
 
-            // The sticky header decoration added once in SetUpItemsList follows the new items, so
-            // a data update only hands them to the adapter.
             _viewModel.DataUpdated
                 .ObserveOnCurrentThread()
                 .SafeSubscribe(_ =>

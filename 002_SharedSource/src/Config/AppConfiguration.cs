@@ -16,13 +16,13 @@ namespace Shared.Source.Config
 		/// <summary>
 		/// Set once at start from the settings the app ships with.
 		/// </summary>
-		public static Configuration? CurrentConfiguration { get; set; }
+		public static Configuration? CurrentConfiguration { get; private set; }
 
 		/// <summary>
 		/// The feature flags that are on, set at start from the same settings; every other flag is
 		/// off.
 		/// </summary>
-		public static List<FeatureFlag> EnabledFeatureFlags { get; set; } = new List<FeatureFlag>();
+		public static List<FeatureFlag> EnabledFeatureFlags { get; private set; } = new List<FeatureFlag>();
 
 		private readonly Dictionary<string, string> _settings;
 

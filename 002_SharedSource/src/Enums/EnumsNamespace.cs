@@ -1,7 +1,7 @@
 namespace Shared.Source.Enums
 {
 	/// <summary>
-	/// Keeps the namespace that FundDetailsViewModel imports; no enum of this library lives here yet.
+	/// Keeps the namespace that FundDetailsViewModel imports; no other type lives in it.
 	/// </summary>
 	internal static class EnumsNamespace
 	{

@@ -1,10 +1,7 @@
-using System.Collections.Generic;
-
 namespace Shared.Source.Util
 {
 	/// <summary>
-	/// Text with styles over ranges of it, which the platform applies when it draws the text. A
-	/// range is (start, end) with end exclusive.
+	/// Text for a label. The platforms draw it plain, so a style set on a range of it is not kept.
 	/// </summary>
 	public class StyleableString
 	{
@@ -13,8 +10,6 @@ namespace Shared.Source.Util
 			EmphasizedText
 		}
 
-		private readonly List<((int, int) Range, Styles Style)> _styleRanges = new List<((int, int) Range, Styles Style)>();
-
 		public StyleableString(string value)
 		{
 			String = value;
@@ -22,14 +17,11 @@ namespace Shared.Source.Util
 
 		public string String { get; }
 
-		public IReadOnlyList<((int, int) Range, Styles Style)> StyleRanges => _styleRanges;
-
 		/// <summary>
 		/// Returns this string, so calls can be chained.
 		/// </summary>
 		public StyleableString SetStyleForRange((int, int) range, Styles style)
 		{
-			_styleRanges.Add((range, style));
 			return this;
 		}
 	}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reactive.Disposables;
 using Android.Views;
 using Android.Widget;
-using AndroidApp.Resources;
 using AndroidApp.Source.Util.Listeners;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
@@ -112,7 +111,7 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
         /// <summary>
         /// One star for each rating point; unrated funds show not available.
         /// </summary>
-        private static string GetRatingText(int? ratingValue) =>
+        public static string GetRatingText(int? ratingValue) =>
             ratingValue is int stars ? new string('★', stars) : LocalizedStrings.NotAvailable;
     }
 }

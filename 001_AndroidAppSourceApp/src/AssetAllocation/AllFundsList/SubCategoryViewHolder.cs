@@ -1,5 +1,4 @@
 using Android.Views;
-using AndroidApp.Resources;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using Shared.Source.App.AssetAllocation.AllFundsList;

@@ -12,7 +12,6 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
     {
         private readonly Action<TopCategoryViewHolder, int> _bindItem;
         private readonly Func<int, IAllFundsListItem> _getItem;
-        private readonly IObservable<int> _horizontalScroll;
         private TopCategoryViewHolder? _holder;
         private IAllFundsListItem? _boundItem;
 
@@ -20,13 +19,13 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
         {
             _bindItem = bindItem;
             _getItem = getItem;
-            _horizontalScroll = horizontalScroll;
+            HorizontalScroll = horizontalScroll;
         }
 
         /// <summary>
         /// The offset the header's columns are scrolled to, shared with the rows.
         /// </summary>
-        public IObservable<int> HorizontalScroll => _horizontalScroll;
+        public IObservable<int> HorizontalScroll { get; }
 
         /// <summary>
         /// The position of the top category that the item at this position belongs to, or -1

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Android.Views;
-using AndroidApp.Resources;
 using AndroidApp.Source.Util.Listeners;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;

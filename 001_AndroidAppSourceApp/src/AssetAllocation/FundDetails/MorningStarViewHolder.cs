@@ -1,8 +1,8 @@
 using Android.Views;
+using AndroidApp.Source.App.AssetAllocation.AllFundsList;
 using AndroidApp.Source.Util.Listeners;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
-using Shared.Resources.Localization;
 using Shared.Source.App.AssetAllocation.FundDetails;
 
 namespace AndroidApp.Source.App.AssetAllocation.FundDetails
@@ -33,8 +33,7 @@ namespace AndroidApp.Source.App.AssetAllocation.FundDetails
         {
             if (!(data is MorningStarRow morningStar)) return;
 
-            // One star for each rating point; an unrated fund shows not available.
-            _rating.Text = morningStar.Rating is int stars ? new string('★', stars) : LocalizedStrings.NotAvailable;
+            _rating.Text = InvestmentViewHolder.GetRatingText(morningStar.Rating);
             ItemView.SetOnClickListener(new ViewClickListener(morningStar.OnItemPressed));
         }
     }

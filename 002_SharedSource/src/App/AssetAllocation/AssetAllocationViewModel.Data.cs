@@ -1,4 +1,3 @@
-using System.Reactive.Linq;
 using Shared.Source.Util.Extensions;
 
 namespace Shared.Source.App.AssetAllocation
@@ -12,8 +11,7 @@ namespace Shared.Source.App.AssetAllocation
 		private void GetDashboardData()
 		{
 			_veldaniaRepository.GetDashboardDataObservable()
-				.Select(it => it.SelectPlan(_veldaniaRepository.GetSelectedPlanIid()))
-				.FilterNonNull()
+				.SelectPlan(_veldaniaRepository.GetSelectedPlanIid())
 				.SafeSubscribe(_dashboardData.OnNext);
 		}
 

@@ -26,7 +26,6 @@ namespace Shared.Source.App.AssetAllocation
 		public static bool ShouldDisplaySeeAllFundsButton => DevelopmentFeatureFlags.IsEnabled(FeatureFlag.MyInvestmentsSeeAllFundsButton);
 
 		private readonly IVeldaniaRepository _veldaniaRepository;
-		private readonly IAnalyticsController _analytics;
 		private readonly Action<NavigationDestinations, object?> _navigate;
 
 		private readonly LoadingStateTracker _loadingEvent = new LoadingStateTracker();
@@ -45,7 +44,6 @@ namespace Shared.Source.App.AssetAllocation
 			Action<NavigationDestinations, object?> navigate)
 		{
 			_veldaniaRepository = repository;
-			_analytics = analytics;
 			_navigate = navigate;
 		}
 

@@ -23,13 +23,13 @@ namespace Shared.Source.App.Login
 		}
 
 		public LoginErrorType ErrorType { get; }
-		public Action SecondaryButtonAction { get; }
 		public string CancelButtonText { get; }
 		public Action CancelButtonAction { get; }
 		public Action DismissAction { get; }
 
 		/// <summary>
-		/// The platform only picks the wording of the RefreshFailure message.
+		/// The platform only picks the wording of the RefreshFailure message. No login alert has a
+		/// secondary button, so secondaryButtonAction is not kept.
 		/// </summary>
 		public LoginAlertViewData(LoginErrorType errorType,
 			Action primaryButtonAction = null,
@@ -40,7 +40,6 @@ namespace Shared.Source.App.Login
 		{
 			ErrorType = errorType;
 			PrimaryButtonAction = primaryButtonAction;
-			SecondaryButtonAction = secondaryButtonAction;
 			CancelButtonAction = cancelButtonAction;
 			DismissAction = dismissAction;
 			PrimaryButtonText = LocalizedStrings.OK;

@@ -1,8 +1,7 @@
 namespace Shared.Source.App.Transaction
 {
 	/// <summary>
-	/// Keeps the namespace that FundDetailsViewModel imports; no transaction screen is part of this
-	/// library yet.
+	/// Keeps the namespace that FundDetailsViewModel imports; no other type lives in it.
 	/// </summary>
 	internal static class TransactionNamespace
 	{

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Shared.Resources.Localization;
 
 namespace Shared.Source.Util.Extensions
 {
@@ -71,7 +72,7 @@ namespace Shared.Source.Util.Extensions
 		/// </summary>
 		public static StyleableString GetStyleablePercentOrNotAvailable(this decimal? percent, int decimals)
 		{
-			return new StyleableString(percent.HasValue ? FormatPercent(percent.Value, decimals) : Shared.Resources.Localization.LocalizedStrings.NotAvailable);
+			return new StyleableString(percent.HasValue ? FormatPercent(percent.Value, decimals) : LocalizedStrings.NotAvailable);
 		}
 
 		public static StyleableString ToStyleableString(this string value)

@@ -11,16 +11,12 @@ namespace Shared.Source.App.AssetAllocation.FundDetails
 		public FundOwnershipType OwnershipType;
 		public bool ShowActionRow;
 
-		private readonly Action _onButtonPressed;
-
+		/// <summary>
+		/// onButtonPressed belongs to the action row, which ShowActionRow keeps hidden and no
+		/// platform draws, so it is not kept.
+		/// </summary>
 		public FundName(Action onButtonPressed)
 		{
-			_onButtonPressed = onButtonPressed;
-		}
-
-		public void OnButtonPressed()
-		{
-			_onButtonPressed?.Invoke();
 		}
 
 		public enum FundOwnershipType

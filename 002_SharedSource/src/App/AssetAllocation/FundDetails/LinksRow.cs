@@ -11,9 +11,8 @@ namespace Shared.Source.App.AssetAllocation.FundDetails
 	{
 		public readonly bool ShowFactSheet;
 		public readonly bool ShowProspectus;
-		public bool IsDalviTec => _isDalviTec;
+		public readonly bool IsDalviTec;
 
-		private readonly bool _isDalviTec;
 		private readonly Action<bool> _onFactSheetLinkPressed;
 		private readonly Action<bool> _onProspectusLinkPressed;
 
@@ -23,7 +22,7 @@ namespace Shared.Source.App.AssetAllocation.FundDetails
 		/// </summary>
 		public LinksRow(bool isDalviTec, FundDetailsModel.IPlanFund fund, Action<bool> onFactSheetLinkPressed, Action<bool> onProspectusLinkPressed, string dalviTecFundLinkUrl)
 		{
-			_isDalviTec = isDalviTec;
+			IsDalviTec = isDalviTec;
 			_onFactSheetLinkPressed = onFactSheetLinkPressed;
 			_onProspectusLinkPressed = onProspectusLinkPressed;
 			ShowFactSheet = !string.IsNullOrEmpty(isDalviTec ? dalviTecFundLinkUrl : fund.FactSheetUrl);
@@ -32,12 +31,12 @@ namespace Shared.Source.App.AssetAllocation.FundDetails
 
 		public void OnFactSheetLinkPressed()
 		{
-			_onFactSheetLinkPressed?.Invoke(_isDalviTec);
+			_onFactSheetLinkPressed?.Invoke(IsDalviTec);
 		}
 
 		public void OnProspectusLinkPressed()
 		{
-			_onProspectusLinkPressed?.Invoke(_isDalviTec);
+			_onProspectusLinkPressed?.Invoke(IsDalviTec);
 		}
 	}
 }
