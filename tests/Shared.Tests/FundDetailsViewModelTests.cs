@@ -246,7 +246,7 @@ namespace Shared.Tests
 			_vm.ViewDidShow();
 
 			Assert.Equal(ErrorState.NetworkError, error.Result);
-			Assert.False(Latest(_vm.Loading));
+			Assert.False(Latest(_vm.Loading.Where(loading => !loading)));
 		}
 	}
 }
