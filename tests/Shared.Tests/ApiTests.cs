@@ -67,7 +67,7 @@ namespace Shared.Tests
 			Assert.Equal(new[] { AI.AssetTopCategory.Balanced, AI.AssetTopCategory.Stock, AI.AssetTopCategory.Bond, AI.AssetTopCategory.Capitalpreservation, AI.AssetTopCategory.Other },
 				plan.CurrentInvestments.Select(it => it.AssetTopCategory));
 			var funds = plan.CurrentInvestments.SelectMany(it => it.InvestmentsBySubCategories).SelectMany(it => it.Investments).ToList();
-			Assert.Equal(new[] { "F01", "F03", "F05", "F06", "F09", "F10", "F12" }, funds.Select(it => it.Id));
+			Assert.Equal(new[] { "F01", "F03", "F05", "F06", "F09", "F10", "F12", "F15" }, funds.Select(it => it.Id));
 			var index = funds[1];
 			Assert.Equal((AI.MorningstarRating.Fivestar, 0.04m, new DateTime(1992, 4, 27)), (index.MorningstarRating, index.ExpenseRatio, index.InceptionDate));
 			Assert.Equal((15.12m, 15.90m, 10.21m), (index.Performance.OneYearPercentage, index.Performance.FiveYearsPercentage, index.Performance.SinceInceptionPercentage));

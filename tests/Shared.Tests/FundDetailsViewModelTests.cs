@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Reactive;
 using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
 using Shared.Resources.Localization;
 using Shared.Source.Analytics;
@@ -158,6 +161,10 @@ namespace Shared.Tests
 
 			Assert.Equal(("$48.25", "$52.10", "$38.75"), (row.Price.String, row.HighValue.String, row.LowValue.String));
 			Assert.Equal(LocalizedStrings.FundDetails_FiftyTwoWeekHighLowAsOfDate + " 06/30/2025", row.AsOfDate);
+
+			// Without a company stock entry in its performance, the price shows and the range is not available.
+			row = Open("F15", plan: 52002).OfType<CompanyStockPriceRow>().Single();
+			Assert.Equal(("$31.40", false, LocalizedStrings.NotAvailable), (row.Price.String, row.HighPriceHasValue, row.HighValue.String));
 		}
 
 		[Fact]
@@ -222,19 +229,21 @@ namespace Shared.Tests
 		}
 
 		[Fact]
-		public void ShownAgain_TurnsLoadingOnEachTime()
+		public void ShownAgain_LoadsAgain_AndUpdatesOncePerShowWhenItsFundDataArrives()
 		{
 			_standIn.SignIn(StandIn.Avery, StandIn.AveryPassword, 41001);
-			// Kept between shows, as the Android screen keeps it from OnStart to OnStop; later shows fire it more than once.
-			using var screen = Start("F04").DataUpdated.Subscribe();
-			var loaded = _vm.Loading.SkipWhile(x => !x).FirstAsync(x => !x).Timeout(Wait).ToTask();
+			var count = 0;
+			var updates = new ReplaySubject<Unit>();
+			// Kept between shows, as the Android screen keeps it from OnStart to OnStop.
+			using var screen = Start("F04").DataUpdated.Do(_ => Interlocked.Increment(ref count)).Subscribe(updates);
 			_vm.ViewDidShow();
-			loaded.Wait();
+			updates.Take(1).Timeout(Wait).Wait();
 
 			_vm.ViewDidShow();
-			_vm.ViewDidShow();
+			updates.Take(2).Timeout(Wait).Wait();
 
-			Assert.Equal(3, _loading.ToArray().Count(x => x));
+			Assert.Equal(2, count);
+			Assert.Equal(new[] { false, true, false, true, false }, _loading);
 		}
 
 		[Fact]

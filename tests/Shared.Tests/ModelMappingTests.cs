@@ -1,10 +1,14 @@
 using System;
 using System.Linq;
+using System.Reactive.Linq;
 using Newtonsoft.Json;
+using Shared.Resources.Localization;
+using Shared.Source.App.AssetAllocation;
 using Shared.Source.GraphQL.AppModels;
 using Xunit;
 using static Shared.Source.GraphQL.AppModels.AllInvestmentsModel;
 using Api = Shared.Source.GraphQL.ResponseModels.AllInvestmentsResponse;
+using AllocationsApi = Shared.Source.GraphQL.ResponseModels.AssetAllocationsResponse;
 
 namespace Shared.Tests
 {
@@ -59,6 +63,18 @@ namespace Shared.Tests
 			Assert.Equal((MorningstarRating?)MorningstarRating.Unknown,
 				plan.CurrentInvestments[0].InvestmentsBySubCategories[1].Investments[0].MorningstarRating);
 			Assert.Equal((FundType?)FundType.Pendingfund, plan.CurrentInvestments[2].InvestmentsBySubCategories[0].Investments[0].Type);
+		}
+
+		[Fact]
+		public void SelectFund_TopCategoryWithoutAValue_ReadsAsOther()
+		{
+			var json = @"{""data"":{""plans"":{""nodes"":[{""iId"":7,""currentInvestments"":[{""category"":null,""balance"":1,
+				""subCategories"":[{""category"":""COMPANY_STOCK"",""funds"":[{""id"":""k1"",""name"":""Company Stock""}]}]}]}]}}}";
+			var plan = AssetAllocationsModel.FromApiData(JsonConvert.DeserializeObject<AllocationsApi.AssetAllocationsResponse>(json)).Plans.Single();
+
+			var overview = Observable.Return(plan).SelectFund("k1").Wait();
+
+			Assert.Equal((LocalizedStrings.AssetAllocation_TopCategory_Long_Other, "k1"), (overview.TopCategory, overview.Fund.Id));
 		}
 
 		[Fact]

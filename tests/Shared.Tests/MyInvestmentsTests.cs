@@ -164,7 +164,7 @@ namespace Shared.Tests
 		[InlineData("close", 41001, Colour.Blue, Colour.Grey, Colour.Grey)]
 		[InlineData("investments", 41001, Colour.Grey, Colour.Blue, Colour.Grey)]
 		[InlineData("planning", 41001, Colour.Grey, Colour.Grey, Colour.Blue)]
-		[InlineData("planning", 52002, Colour.Grey, Colour.Grey, Colour.Grey)]
+		[InlineData("planning", 52002, Colour.Grey, Colour.Grey, Colour.Blue)]
 		[InlineData("whyMixMatters", 41001, Colour.Grey, Colour.Grey, Colour.Grey)]
 		public void TabColours_FollowTheDestination(string press, long planIid, Colour dashboard, Colour investments, Colour planning)
 		{

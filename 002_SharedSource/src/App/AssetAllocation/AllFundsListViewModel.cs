@@ -163,8 +163,8 @@ namespace Shared.Source.App.AssetAllocation
 
 		/// <summary>
 		/// Maps the plan through the current filter settings and publishes state, count, list and
-		/// disclaimers; the loading counter is released even when mapping throws, because the catch
-		/// swallows the exception before the final decrement.
+		/// disclaimers; when mapping throws, the empty state and a zero count are published as on a
+		/// load error, and the loading counter is still released.
 		/// </summary>
 		private void InitializeCategoryList(Plan data)
 		{
@@ -189,6 +189,8 @@ namespace Shared.Source.App.AssetAllocation
 			}
 			catch (Exception)
 			{
+				UpdateViewState(0);
+				UpdateInvestmentCount(0);
 			}
 
 			ToggleLoadingState(false);

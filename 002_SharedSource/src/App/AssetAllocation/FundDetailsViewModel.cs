@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
+using System.Threading;
 using Shared.Resources.Localization;
 using Shared.Source.Analytics;
 using Shared.Source.Api.Veldania;
@@ -101,6 +102,7 @@ namespace Shared.Source.App.AssetAllocation
         private string _fundId;
         private Uri _factSheetOrFundInfoUri;
         private Uri _prospectusUri;
+        private int _pullFailed;
 
         public enum ErrorState
         {
@@ -118,11 +120,12 @@ namespace Shared.Source.App.AssetAllocation
             var isMutual = _dashboardData.SelectBrand().Select((brandId) => brandId == BrandIdentifier.Mutual);
             var disclaimerHtml = _dashboardData.Select(x => x.FundDisclaimer);
 
-            // DataUpdated emits only after all four sources have produced a value, so the screen
-            // stays loading until both the fund fetch and the dashboard fetch succeed. The brand
-            // and disclaimer are cached into fields here, before the mapping steps run, because
-            // SetLinkUris and the list mapping read _isDalviTec and _disclaimerHtml.
-            DataUpdated = Observable.CombineLatest(_fundDetailsData, _fundOverviewData, isMutual, disclaimerHtml, (planFund, fundOverview, isMutualBrand, disclaimer) => { _isDalviTec = isMutualBrand; _disclaimerHtml = disclaimer; return new Tuple<IPlanFund, FundOverview>(planFund, fundOverview); }).Also(MapApiDataToHeaderData)
+            // DataUpdated emits once all four sources have produced their next value, that is once
+            // per pull in which both the fund fetch and the dashboard fetch succeed, so the screen
+            // stays loading until then and each fund's details are mapped with their own overview.
+            // The brand and disclaimer are cached into fields here, before the mapping steps run,
+            // because SetLinkUris and the list mapping read _isDalviTec and _disclaimerHtml.
+            DataUpdated = Observable.Zip(_fundDetailsData, _fundOverviewData, isMutual, disclaimerHtml, (planFund, fundOverview, isMutualBrand, disclaimer) => { _isDalviTec = isMutualBrand; _disclaimerHtml = disclaimer; return new Tuple<IPlanFund, FundOverview>(planFund, fundOverview); }).Also(MapApiDataToHeaderData)
                 .Also(MapApiDataToListViewData)
                 .Also(x => ToggleLoadState(false))
                 .Select(it => Unit.Default);
@@ -236,12 +239,12 @@ namespace Shared.Source.App.AssetAllocation
         private void PullData()
         {
             LocalLogger.Log(nameof(FundDetailsViewModel), "PullData", "");
-            // One increment per pull is matched by one decrement, either in DataUpdated or in an
-            // error handler. If both fetches fail, both error handlers decrement, so the count can
-            // drop twice for a single increment.
+            // One increment per pull is matched by one decrement, either in DataUpdated or in the
+            // first error handler that runs; if both fetches fail, the second one leaves the count.
             ToggleLoadState(true);
+            _pullFailed = 0;
             // The dashboard request is started before the fund request, but nothing waits on it;
-            // CombineLatest in the constructor lines the two results up whichever arrives first.
+            // Zip in the constructor lines the two results up whichever arrives first.
             GetDashboardData();
             GetFundData(_fundId);
         }
@@ -250,9 +253,12 @@ namespace Shared.Source.App.AssetAllocation
         {
             LocalLogger.Log(nameof(FundDetailsViewModel), "GetFundData", "");
             // The fund details and the asset allocation entry for the same fund are paired, so
-            // each emission carries both parts. If either source fails, the error path runs.
+            // each emission carries both parts; a fund held both directly and inside a model has
+            // two entries, and only the last pair (the direct holding) is passed on, once per
+            // pull. If either source fails, the error path runs.
             _veldaniaRepository.GetFundDetailsObservable(fundId)
                 .CombineLatest(GetAssetAllocationObservable())
+                .TakeLast(1)
                 .Subscribe(data =>
                 {
                     //Tells the header data what it needs to map; a fund the member doesn't hold has no overview
@@ -262,7 +268,7 @@ namespace Shared.Source.App.AssetAllocation
                     RefreshErrorState();
                 }, error =>
                 {
-                    ToggleLoadState(false);
+                    if (Interlocked.Exchange(ref _pullFailed, 1) == 0) ToggleLoadState(false);
                     _error.OnNext(ErrorState.NetworkError);
                 });
         }
@@ -276,11 +282,11 @@ namespace Shared.Source.App.AssetAllocation
                 // GetFundData.
                 return _veldaniaRepository.GetAssetAllocations().SelectFund(_fundId);
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // An empty sequence never emits, so CombineLatest in GetFundData never fires and
-                // the screen stays loading instead of showing an error.
-                return Observable.Empty<FundOverview>();
+                // The throw is passed on as the sequence's error, so GetFundData's error handler
+                // ends the loading and shows the network error.
+                return Observable.Throw<FundOverview>(e);
             }
         }
 
@@ -298,7 +304,7 @@ namespace Shared.Source.App.AssetAllocation
                 }, error =>
                 {
                     _error.OnNext(ErrorState.NetworkError);
-                    ToggleLoadState(false);
+                    if (Interlocked.Exchange(ref _pullFailed, 1) == 0) ToggleLoadState(false);
                 });
         }
 
@@ -565,12 +571,12 @@ namespace Shared.Source.App.AssetAllocation
                     list.Add(MapPerformanceData(apiData));
                     break;
                 }
-                // This assumes a Companystock entry exists in PastPerformance and that the fund is
-                // a PlanFund. If either is missing, the code below dereferences null.
+                // A company stock fund is always a PlanFund. Without a Companystock entry in
+                // PastPerformance the 52-week high, low and date show as not available.
                 case FundType.CompanyStock when apiData.PastPerformance != null:
                 {
                     var companyStockData = apiData as PlanFund;
-                    var stockData = apiData.PastPerformance.Where(x => x.Type == PerformanceType.Companystock).FirstOrDefault();
+                    var stockData = apiData.PastPerformance.Where(x => x.Type == PerformanceType.Companystock).FirstOrDefault() ?? new PerformanceDetail();
                     var high = stockData.FiftyTwoWeekHighPrice.HasValue;
                     var low = stockData.FiftyTwoWeekLowPrice.HasValue;
                     var dateAccessibilityLabelString = stockData.AsOfDate.HasValue ? stockData.AsOfDate.Value.ToLongDateString() : AccessibilityStrings.NotAvailable;

@@ -337,9 +337,8 @@ namespace Shared.Source.App.AssetAllocation
             // reach subscribers as OnError, not this catch.
             try
             {
-                // Each match carries the top category's long name and colour. Category.Value is
-                // read directly here, so a top category with no category value throws when the
-                // observable runs, not while this chain is built.
+                // Each match carries the top category's long name and colour; a top category with
+                // no category value reads as Other, as in the list mapping.
                 IObservable<FundOverview> fundOverview = assetAllocationData.SelectMany(plan => plan.CurrentInvestments
                         .SelectMany(topCategory => topCategory.SubCategories
                         .SelectMany((subCategory) =>
@@ -347,15 +346,15 @@ namespace Shared.Source.App.AssetAllocation
                         .Select(x => new FundOverview
                         {
                             Fund = x,
-                            TopCategory = MapApiDataToTopCategoryLongName(topCategory.Category.Value),
-                            TopCategoryColor = MapApiDataToTopCategoryColor(topCategory.Category.Value),
+                            TopCategory = MapApiDataToTopCategoryLongName(topCategory.Category ?? AssetTopCategory.Other),
+                            TopCategoryColor = MapApiDataToTopCategoryColor(topCategory.Category ?? AssetTopCategory.Other),
                             SubCategory = MapApiDataToSubCategoryName(subCategory)
                         }).Concat(subCategory.Funds.SelectMany(subFund => subFund.SubFunds
                         .Where((Shared.Source.GraphQL.AppModels.AssetAllocationsModel.Fund fund) => fund.Id == fundId).Select(x => new FundOverview
                         {
                             Fund = x,
-                            TopCategory = MapApiDataToTopCategoryLongName(topCategory.Category.Value),
-                            TopCategoryColor = MapApiDataToTopCategoryColor(topCategory.Category.Value),
+                            TopCategory = MapApiDataToTopCategoryLongName(topCategory.Category ?? AssetTopCategory.Other),
+                            TopCategoryColor = MapApiDataToTopCategoryColor(topCategory.Category ?? AssetTopCategory.Other),
                             SubCategory = MapApiDataToSubCategoryName(subCategory)
                         }))))));
 

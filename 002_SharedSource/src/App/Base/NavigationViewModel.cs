@@ -63,7 +63,7 @@ namespace Shared.Source.App.Base
 				.StartWith(InactiveTabButtonColor);
 
 			PlanningButtonColor = NavEvent.Select(it => it.Destination)
-				.Select(it => it == NavigationDestinations.RetirementOutlookCalculator || it == NavigationDestinations.RetirementOutlookSalaryGate)
+				.Select(it => it == NavigationDestinations.RetirementOutlookCalculator || it == NavigationDestinations.RetirementOutlookSalaryGate || it == NavigationDestinations.FinancialLiteracy)
 				.Select(it => it ? ActiveTabButtonColor : InactiveTabButtonColor)
 				.StartWith(InactiveTabButtonColor);
 

@@ -334,7 +334,7 @@ namespace Shared.Source.App.Login
       _analytics.FireEvent(AnalyticsEvent.LoginErrorAccountLocked, EventParameter.Name.ErrorSelection, EventParameter.Value.UnlockAccount, EventParameter.Type.Value);
       // The remembered or typed username is passed as the query so the unlock page opens for that
       // account.
-      var urlBuilder = new UriBuilder(_unlockAccountUri) { Query = $"username={_username}" };
+      var urlBuilder = new UriBuilder(_unlockAccountUri) { Query = $"username={Uri.EscapeDataString(_username ?? string.Empty)}" };
       _openInWebView.OnNext(urlBuilder.Uri);
     }
 
@@ -456,16 +456,19 @@ namespace Shared.Source.App.Login
 
     /// <summary>
     /// The refresh runs only if the update check passes. TakeLast(1) reports success once, after
-    /// the refresh sequence completes.
+    /// the refresh sequence completes; if it completes with nothing to report, as when a forced
+    /// update is pending, the loading count is released then.
     /// </summary>
     protected override void OnBiometricLoginSuccess(int attemptsCount, string refreshToken)
     {
       ResetAttemptCount();
       _loadingStateTracker.Increment();
+      var refreshed = false;
       CheckForUpdate()
         .SelectMany(_ => _userAccess.Refresh(refreshToken))
         .TakeLast(1)
-        .Subscribe(_ => OnRefreshSuccess(attemptsCount), err => OnRefreshError(attemptsCount, err));
+        .Subscribe(_ => { refreshed = true; OnRefreshSuccess(attemptsCount); }, err => OnRefreshError(attemptsCount, err),
+          () => { if (!refreshed) _loadingStateTracker.Decrement(); });
     }
 
     private void Login(string username, string password)
@@ -483,11 +486,12 @@ namespace Shared.Source.App.Login
 
       _loadingStateTracker.Increment();
       // Login runs only after the update check emits, so credentials are never sent while a forced
-      // update is pending.
+      // update is pending; the chain then completes empty and the loading count is released.
+      var loggedIn = false;
       CheckForUpdate()
         .SelectMany(_ => _userAccess.Login(username, password))
         .TakeLast(1)
-        .Subscribe(OnLoginSuccess, OnLoginError);
+        .Subscribe(x => { loggedIn = true; OnLoginSuccess(x); }, OnLoginError, () => { if (!loggedIn) _loadingStateTracker.Decrement(); });
     }
 
     private void PresentForceUpdateDialog()

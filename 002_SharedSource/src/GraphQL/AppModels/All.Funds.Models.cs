@@ -117,8 +117,7 @@ namespace Shared.Source.GraphQL.AppModels
                     continue;
                 }
 
-                if (it.Balance > otherTopCategoryTotalBalance)
-                    otherTopCategoryTotalBalance = it.Balance;
+                otherTopCategoryTotalBalance += it.Balance;
 
                 otherTopCategorySubCategories.AddRange(it.SubCategories);
             }

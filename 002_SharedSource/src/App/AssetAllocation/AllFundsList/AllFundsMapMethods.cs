@@ -182,9 +182,9 @@ namespace Shared.Source.App.AssetAllocation.AllFundsList
             }
 
             // Only an exact enum match passes. Unrated funds (Unknown or Norating) get through
-            // only when GetRatingsBySelection has added those values, and a null rating never
-            // matches.
-            return ratingsToInclude.Contains(investment.MorningstarRating);
+            // only when GetRatingsBySelection has added those values; a null rating counts as
+            // Unknown, as it is shown.
+            return ratingsToInclude.Contains(investment.MorningstarRating ?? MorningstarRating.Unknown);
         }
 
         private static Investment MapApiDataToInvestment(IInvestment investment, Action<Investment?> investmentTappedAction)
