@@ -157,6 +157,7 @@ namespace AndroidApp.Source.App.AssetAllocation
         protected override void OnDestroy()
         {
             _searchDisposable.Clear();
+            _scope.Dispose();
             base.OnDestroy();
         }
 
@@ -212,10 +213,12 @@ namespace AndroidApp.Source.App.AssetAllocation
             // Every keystroke first turns the loading overlay on, then Throttle waits until the
             // text has been still for one second and passes on only the latest query. Typing
             // "bond" quickly gives one filter call for "bond" instead of four. Throttle emits on a
-            // timer thread, so OnSearchBarQueryTextChanged runs off the UI thread.
+            // timer thread, so the query is observed back on the UI thread, which also turns the
+            // loading flag on, and OnSearchBarQueryTextChanged runs there.
             filterSearchBar.GetQueryTextChangedObservable()
                 .Do(_ => ToggleLoadingIndicator(true))
                 .Throttle(TimeSpan.FromSeconds(1))
+                .ObserveOnCurrentThread()
                 .Subscribe(OnSearchBarQueryTextChanged)
                 .AddToCompositeDisposable(_searchDisposable);
 
@@ -572,15 +575,18 @@ namespace AndroidApp.Source.App.AssetAllocation
 
 
 
-            // A new handler is added to ShowEvent each time the sheet opens and none is ever
-            // removed. After n openings the expand-and-scroll body runs n times per show.
-            dialog.ShowEvent += (sender, args) =>
+            // A new handler is added to ShowEvent each time the sheet opens; it removes itself
+            // when it runs, so the expand-and-scroll body runs once per show.
+            EventHandler expandOnShow = null;
+            expandOnShow = (sender, args) =>
             {
+                dialog.ShowEvent -= expandOnShow;
                 // expand bottom sheet
                 var bottomSheet = dialog.FindViewById(Resource.Id.design_bottom_sheet);
                 BottomSheetBehavior.From(bottomSheet).State = BottomSheetBehavior.StateExpanded;
                 filterScrollview.SmoothScrollTo(0, 0);
             };
+            dialog.ShowEvent += expandOnShow;
             dialog.Show();
         }
 

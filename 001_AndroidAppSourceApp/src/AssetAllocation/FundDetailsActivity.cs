@@ -99,6 +99,7 @@ namespace AndroidApp.Source.App.AssetAllocation
         protected override void OnDestroy()
         {
             _viewModel.TearDown();
+            _scope.Dispose();
             base.OnDestroy();
         }
 
