@@ -105,8 +105,8 @@ namespace Shared.Tests
 			Assert.Equal(("$67.40", "06/30/2025"), (((PriceRow)rows[4]).Price.String, ((PriceRow)rows[4]).Date));
 			Assert.Equal("0.580%", ((ExpenseRatioRow)rows[5]).Value.String);
 			var performance = (Perf)rows[6];
-			Assert.StartsWith($"{LocalizedStrings.FundDetails_Performance_TotalReturnsNav}|{LocalizedStrings.FundDetails_Performance_Past3Months}=17.20%|", Texts(performance.Tab1PerformanceItems));
-			Assert.StartsWith($"{LocalizedStrings.FundDetails_Performance_TotalReturnsNav}|{LocalizedStrings.FundDetails_Performance_Past1Month}=3.02%|", Texts(performance.Tab2PerformanceItems));
+			Assert.StartsWith($"{LocalizedStrings.FundDetails_Performance_TotalReturnsNav}|{LocalizedStrings.FundDetails_Performance_Past3Months}=17.20%|", Texts(performance.QuarterPerformanceItems));
+			Assert.StartsWith($"{LocalizedStrings.FundDetails_Performance_TotalReturnsNav}|{LocalizedStrings.FundDetails_Performance_Past1Month}=3.02%|", Texts(performance.MonthPerformanceItems));
 			Assert.Equal(new[] { false, true, false }, _loading);
 		}
 
@@ -172,8 +172,8 @@ namespace Shared.Tests
 		{
 			var performance = Open("F10").OfType<Perf>().Single();
 
-			Assert.Contains(string.Format(LocalizedStrings.FundDetails_Performance_7DayYield, "06/30/2025") + "=4.21%", Texts(performance.Tab1PerformanceItems));
-			Assert.Contains(string.Format(LocalizedStrings.FundDetails_Performance_7DayYield, "07/31/2025") + "=4.19%", Texts(performance.Tab2PerformanceItems));
+			Assert.Contains(string.Format(LocalizedStrings.FundDetails_Performance_7DayYield, "06/30/2025") + "=4.21%", Texts(performance.QuarterPerformanceItems));
+			Assert.Contains(string.Format(LocalizedStrings.FundDetails_Performance_7DayYield, "07/31/2025") + "=4.19%", Texts(performance.MonthPerformanceItems));
 		}
 
 		[Fact]

@@ -18,7 +18,7 @@ namespace Shared.Source.Analytics
 			bool isDollars
 		)
 		{
-			var plamRuleProp = (UserProperty.Name.SavingsRateType,
+			var planRuleProp = (UserProperty.Name.SavingsRateType,
 				isDollars ? UserProperty.Value.Dollar : UserProperty.Value.Percentage);
 
 			var deferralProps =
@@ -26,16 +26,16 @@ namespace Shared.Source.Analytics
 					{
 						SavingsRateModel.DeferralTaxType.PreTax, SavingsRateModel.DeferralTaxType.AfterTax,
 						SavingsRateModel.DeferralTaxType.Roth
-					}.Select(rate =>
+					}.Select(taxType =>
 					{
-						var userProp = MapSavingsRateTaxTypeToUserPropertyName(rate);
-						var userPropValue = MapSavingsRateValueToUserPropertyValue(savingsRateData, rate, isDollars);
+						var userProp = MapSavingsRateTaxTypeToUserPropertyName(taxType);
+						var userPropValue = MapSavingsRateValueToUserPropertyValue(savingsRateData, taxType, isDollars);
 						return (userProp, userPropValue);
 					})
 					.Where(it => it.userProp != null)
 					.Select(it => ((UserProperty.Name, UserProperty.Value)) (it.userProp.Value, it.userPropValue)));
 
-			return deferralProps.Append(plamRuleProp);
+			return deferralProps.Append(planRuleProp);
 		}
 
 		private static UserProperty.Name? MapSavingsRateTaxTypeToUserPropertyName(
@@ -56,16 +56,16 @@ namespace Shared.Source.Analytics
 
 		private static UserProperty.Value MapSavingsRateValueToUserPropertyValue(
 			SavingsRateModel.Plan savingsRateData,
-			SavingsRateModel.DeferralTaxType rate,
+			SavingsRateModel.DeferralTaxType taxType,
 			bool isDollars
 		)
 		{
 			// A missing deferral reports NotAvailable rather than Zero, so the two cases stay
 			// apart.
-			if (!savingsRateData.Deferrals.Exists(it => it.TaxType == rate))
+			if (!savingsRateData.Deferrals.Exists(it => it.TaxType == taxType))
 				return UserProperty.Value.NotAvailable;
 
-			var deferral = savingsRateData.Deferrals.First(it => it.TaxType == rate);
+			var deferral = savingsRateData.Deferrals.First(it => it.TaxType == taxType);
 
 			var amount = isDollars ? deferral.DollarAmount : deferral.PercentageAmount;
 

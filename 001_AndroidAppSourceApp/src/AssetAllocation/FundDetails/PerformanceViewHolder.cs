@@ -52,7 +52,7 @@ namespace AndroidApp.Source.App.AssetAllocation.FundDetails
             _quarterTab.Checked = !month;
             _monthTab.Checked = month;
             _items.RemoveAllViews();
-            foreach (var item in (month ? _performance.Tab2PerformanceItems : _performance.Tab1PerformanceItems) ?? new List<PerformanceData.IPerformanceItem>())
+            foreach (var item in (month ? _performance.MonthPerformanceItems : _performance.QuarterPerformanceItems) ?? new List<PerformanceData.IPerformanceItem>())
             {
                 // Dividers only space the sections apart; they have nothing to show.
                 switch (item)

@@ -137,7 +137,7 @@ namespace Shared.Source.App.AssetAllocation
 		//================================================
 		// API Methods
 		//================================================
-		private void GetInvestmentsData(AllFundsListFilter fitterSettings)
+		private void GetInvestmentsData(AllFundsListFilter filterSettings)
 		{
 			ToggleLoadingState(true);
 
@@ -375,17 +375,17 @@ namespace Shared.Source.App.AssetAllocation
 
 			List<IFilterChip> appliedFilters = new List<IFilterChip>();
 
-			var cat = new CategoryFilterChip(filterSelection.SelectedCategoriesFilter.SelectedCategories);
-			if (cat.ShouldDisplay)
-				appliedFilters.Add(cat);
+			var categoryChip = new CategoryFilterChip(filterSelection.SelectedCategoriesFilter.SelectedCategories);
+			if (categoryChip.ShouldDisplay)
+				appliedFilters.Add(categoryChip);
 
-			var mor = new MorningstarFilterChip(filterSelection.SelectedMorningStarFilter);
-			if (mor.ShouldDisplay)
-				appliedFilters.Add(mor);
+			var morningstarChip = new MorningstarFilterChip(filterSelection.SelectedMorningStarFilter);
+			if (morningstarChip.ShouldDisplay)
+				appliedFilters.Add(morningstarChip);
 
-			var rat = new RatedOnlyFilterChip(filterSelection.SelectedMorningStarFilter);
-			if (rat.RatedOnly)
-				appliedFilters.Add(rat);
+			var ratedOnlyChip = new RatedOnlyFilterChip(filterSelection.SelectedMorningStarFilter);
+			if (ratedOnlyChip.RatedOnly)
+				appliedFilters.Add(ratedOnlyChip);
 
 			LocalLogger.Log(TAG, nameof(MapSelectionsToFilterChips), "END", "...");
 			return appliedFilters;

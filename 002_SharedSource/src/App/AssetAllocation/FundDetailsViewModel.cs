@@ -313,9 +313,9 @@ namespace Shared.Source.App.AssetAllocation
             _error.OnNext(ErrorState.NoError);
         }
 
-        private void MapApiDataToHeaderData(Tuple<IPlanFund, FundOverview> obj)
+        private void MapApiDataToHeaderData(Tuple<IPlanFund, FundOverview> fundAndOverview)
         {
-            MapApiDataToHeaderData(obj.Item1, obj.Item2);
+            MapApiDataToHeaderData(fundAndOverview.Item1, fundAndOverview.Item2);
         }
 
         /// <summary>
@@ -423,10 +423,10 @@ namespace Shared.Source.App.AssetAllocation
             };
         }
 
-        private void MapApiDataToListViewData(Tuple<IPlanFund, FundOverview> obj)
+        private void MapApiDataToListViewData(Tuple<IPlanFund, FundOverview> fundAndOverview)
         {
             LocalLogger.Log(nameof(FundDetailsViewModel), "MapApiDataToListViewData", "Will map fund details data");
-            MapApiDataToListViewData(obj.Item1, obj.Item2);
+            MapApiDataToListViewData(fundAndOverview.Item1, fundAndOverview.Item2);
         }
 
         private void MapApiDataToListViewData(IPlanFund investmentOption, FundOverview fundOverview)
@@ -671,37 +671,37 @@ namespace Shared.Source.App.AssetAllocation
             // Where never returns null, so the check below always passes. An empty match still
             // produces an empty tab list. The ordering by Type sets the order of the sections
             // within the tab.
-            var tab1Items = apiData.PastPerformance.Where(x => x.TimeFrame == PerformanceTimeFrame.Quarter)
+            var quarterItems = apiData.PastPerformance.Where(x => x.TimeFrame == PerformanceTimeFrame.Quarter)
                 .OrderBy(x => x.Type);
-            if (tab1Items != null)
+            if (quarterItems != null)
             {
-                var tabs = new List<PerformanceData.IPerformanceItem>();
+                var tabItems = new List<PerformanceData.IPerformanceItem>();
 
-                foreach (var dataItem in tab1Items)
+                foreach (var dataItem in quarterItems)
                 {
-                    tabs.AddRange(MapPerformanceItems(dataItem, apiData.InceptionDate, apiData.FundPerformanceClass, apiData.Type));
+                    tabItems.AddRange(MapPerformanceItems(dataItem, apiData.InceptionDate, apiData.FundPerformanceClass, apiData.Type));
                 }
 
                 // The outro label goes on the last real item; trailing dividers are skipped.
-                tabs.LastOrDefault(x => !(x is PerformanceData.PerformanceDivider))?.SetAdditionalAccessibilityLabel(AccessibilityStrings.InvestmentDetail_PerformanceSection_Outro);
-                performanceData.Tab1PerformanceItems = tabs;
+                tabItems.LastOrDefault(x => !(x is PerformanceData.PerformanceDivider))?.SetAdditionalAccessibilityLabel(AccessibilityStrings.InvestmentDetail_PerformanceSection_Outro);
+                performanceData.QuarterPerformanceItems = tabItems;
 
             }
 
-            var tab2Items = apiData.PastPerformance.Where(x => x.TimeFrame == PerformanceTimeFrame.Month)
+            var monthItems = apiData.PastPerformance.Where(x => x.TimeFrame == PerformanceTimeFrame.Month)
                 .OrderBy(x => x.Type);
 
-            if (tab2Items != null)
+            if (monthItems != null)
             {
-                var tabs = new List<PerformanceData.IPerformanceItem>();
+                var tabItems = new List<PerformanceData.IPerformanceItem>();
 
-                foreach (var dataItem in tab2Items)
+                foreach (var dataItem in monthItems)
                 {
-                    tabs.AddRange(MapPerformanceItems(dataItem, apiData.InceptionDate, apiData.FundPerformanceClass, apiData.Type));
+                    tabItems.AddRange(MapPerformanceItems(dataItem, apiData.InceptionDate, apiData.FundPerformanceClass, apiData.Type));
                 }
 
-                tabs.LastOrDefault(x => !(x is PerformanceData.PerformanceDivider))?.SetAdditionalAccessibilityLabel(AccessibilityStrings.InvestmentDetail_PerformanceSection_Outro);
-                performanceData.Tab2PerformanceItems = tabs;
+                tabItems.LastOrDefault(x => !(x is PerformanceData.PerformanceDivider))?.SetAdditionalAccessibilityLabel(AccessibilityStrings.InvestmentDetail_PerformanceSection_Outro);
+                performanceData.MonthPerformanceItems = tabItems;
             }
 
             return performanceData;
@@ -818,40 +818,36 @@ namespace Shared.Source.App.AssetAllocation
         {
             // The inception date is shown in the title only when both the date and the percentage
             // are present; otherwise the no-date wording is used.
-            var isNullOrzero = !date.HasValue || !percent.HasValue;
+            var hasNoDateOrPercent = !date.HasValue || !percent.HasValue;
             var dateString = date.HasValue ? date.ToEstString() : string.Empty;
-            var title = isNullOrzero ? LocalizedStrings.FundDetails_Performance_SinceInception_NoDate : string.Format(LocalizedStrings.FundDetails_Performance_SinceInceptionDate, dateString);
+            var title = hasNoDateOrPercent ? LocalizedStrings.FundDetails_Performance_SinceInception_NoDate : string.Format(LocalizedStrings.FundDetails_Performance_SinceInceptionDate, dateString);
             var styleableString = percent.GetStyleablePercentOrNotAvailable(2);
-            var accessibilityLabel = isNullOrzero ?
+            var accessibilityLabel = hasNoDateOrPercent ?
                 string.Format(AccessibilityStrings.InvestmentDetail_Performance_SinceInception_NoDate, styleableString.String) :
                 string.Format(AccessibilityStrings.InvestmentDetail_Performance_SinceInceptionDate, dateString, styleableString.String);
-            var priceItem = new PerformanceData.PerformancePercent()
+            return new PerformanceData.PerformancePercent()
             {
                 Title = title,
                 Percent = percent.GetStyleablePercentOrNA(2),
                 AccessibilityLabel = accessibilityLabel
             };
-
-            return priceItem;
         }
         private static PerformanceData.PerformancePercent MapSevenDayYieldPerformanceItem(decimal? percent, DateTime? asOfDate)
         {
             // Same rule as the since-inception item: the dated title requires both the date and
             // the yield.
-            var isNullOrzero = !asOfDate.HasValue || !percent.HasValue;
-            var title = isNullOrzero ? LocalizedStrings.FundDetails_Performance_7DayYield_NoDate : string.Format(LocalizedStrings.FundDetails_Performance_7DayYield, asOfDate.ToEstString());
+            var hasNoDateOrPercent = !asOfDate.HasValue || !percent.HasValue;
+            var title = hasNoDateOrPercent ? LocalizedStrings.FundDetails_Performance_7DayYield_NoDate : string.Format(LocalizedStrings.FundDetails_Performance_7DayYield, asOfDate.ToEstString());
             var styleableString = percent.GetStyleablePercentOrNotAvailable(2);
-            var accessibilityLabel = isNullOrzero ?
+            var accessibilityLabel = hasNoDateOrPercent ?
                 string.Format(AccessibilityStrings.InvestmentDetail_Performance_7DayYield_NoDate, styleableString.String) :
                 string.Format(AccessibilityStrings.InvestmentDetail_Performance_7DayYield, asOfDate.ToEstString(), styleableString.String);
-            var priceItem = new PerformanceData.PerformancePercent()
+            return new PerformanceData.PerformancePercent()
             {
                 Title = title,
                 Percent = percent.GetStyleablePercentOrNA(2),
                 AccessibilityLabel = accessibilityLabel
             };
-
-            return priceItem;
         }
         private static int? MapMorningStarRating(MorningstarRating morningstarRating)
         {

@@ -70,8 +70,7 @@ namespace Shared.Source.App.AssetAllocation
             var assets = new List<IAssetListItem> { MapApiDataToSubCategoryViewData(apiData) };
             var funds = apiData
                 .Funds
-                .Select(it => MapApiDataToAssetViewData(it, topCategory, onItemPressed))
-                .Select(it2 => it2 as IAssetListItem);
+                .Select(it => MapApiDataToAssetViewData(it, topCategory, onItemPressed));
             assets.AddRange(funds);
             return assets;
         }
@@ -87,17 +86,17 @@ namespace Shared.Source.App.AssetAllocation
         {
             // A missing category falls back to Other for colour and names, but TopCategoryType
             // keeps the original value, which may be null.
-            var category = apiData.Category.HasValue ? apiData.Category.Value : (AssetTopCategory?)AssetTopCategory.Other;
+            var category = apiData.Category ?? AssetTopCategory.Other;
             return new TopCategory
             {
-                CategoryColor = MapApiDataToTopCategoryColor(category.Value),
-                LongName = MapApiDataToTopCategoryLongName(category.Value),
+                CategoryColor = MapApiDataToTopCategoryColor(category),
+                LongName = MapApiDataToTopCategoryLongName(category),
                 ChartData = apiData.Balance * 100,
                 PercentValue = apiData.Balance.ToPercentValueString(),
-                ShortName = MapApiDataToTopCategoryShortName(category.Value),
+                ShortName = MapApiDataToTopCategoryShortName(category),
                 TopCategoryType = apiData.Category,
                 CategorySectionHeaderAssessiblityLabel = MapApiDataToTopCategorySectionHeaderAssessibilityLabel(
-                    category.Value,
+                    category,
                     apiData.Balance
                 ),
                 CategoryBreakdownIntroAccessibilityLabel = AccessibilityStrings
@@ -325,8 +324,8 @@ namespace Shared.Source.App.AssetAllocation
         public static string MapApiDataToSubCategoryName(Shared.Source.GraphQL.AppModels.AssetAllocationsModel.SubCategory apiData)
         {
             // A sub-category with no value shows as Unclassified.
-            var category = apiData.Category.HasValue ? apiData.Category.Value : (SubAssetCategory?)SubAssetCategory.Unclassified;
-            return MapApiDataToSubCategoryName(category.Value);
+            var category = apiData.Category ?? SubAssetCategory.Unclassified;
+            return MapApiDataToSubCategoryName(category);
         }
 
         public static IObservable<FundOverview> SelectFund(

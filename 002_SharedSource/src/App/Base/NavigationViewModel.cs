@@ -90,11 +90,11 @@ namespace Shared.Source.App.Base
 			});
 		}
 
-		protected void FireNavEvent(NavigationDestinations destinations, object extra)
+		protected void FireNavEvent(NavigationDestinations destination, object extra)
 		{
 			_navEventSubject.OnNext(new NavigationEventData
 			{
-				Destination = destinations,
+				Destination = destination,
 				Extra = extra
 			});
 		}

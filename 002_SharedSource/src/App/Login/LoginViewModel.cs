@@ -409,7 +409,7 @@ namespace Shared.Source.App.Login
         BiometricsException.ExceptionType.TooManyAttemptsPermanent => LocalizedStrings.Login_Biometrics_Too_Many_Attempts_Permanent,
         _ => LocalizedStrings.Login_Biometrics_General_Error_Message,
       };
-      var secondaryButtonAction = error switch
+      var primaryButtonAction = error switch
       {
         BiometricsException.ExceptionType.TooManyAttemptsTemporary => (System.Action) (() =>
           _analytics.FireEvent(AnalyticsEvent.LoginErrorBiometricScannerTimeout)),
@@ -423,7 +423,7 @@ namespace Shared.Source.App.Login
         Message = message,
         Title = LocalizedStrings.Oops,
         PrimaryButtonText = LocalizedStrings.OK,
-        PrimaryButtonAction = secondaryButtonAction
+        PrimaryButtonAction = primaryButtonAction
       };
       _loginError.OnNext(alertViewData);
     }
@@ -569,14 +569,14 @@ namespace Shared.Source.App.Login
         .Subscribe(plans =>
         {
           _loadingStateTracker.Decrement();
-          var plansArray = plans.ToList();
+          var planList = plans.ToList();
           // If every plan is in conversion, including when there are no plans at all, the user
           // stays on the login screen and the cached dashboard response is dropped.
-          if (plansArray.Count(plan => !plan.PlanIsInConversion) == 0)
+          if (planList.Count(plan => !plan.PlanIsInConversion) == 0)
           {
             ShowAccessNotAvailableMessage();
           }
-          else if (plansArray.Count > 1 && DevelopmentFeatureFlags.IsEnabled(FeatureFlag.PlanPicker))
+          else if (planList.Count > 1 && DevelopmentFeatureFlags.IsEnabled(FeatureFlag.PlanPicker))
           {
             SetBiometricsStateAnalyticsUserProperty();
             SetRememberMeAnalyticsUserProperty();
@@ -586,7 +586,7 @@ namespace Shared.Source.App.Login
           {
             // With no plans this would fall back to an empty plan, but the zero-plan case is
             // handled by the first branch above.
-            var plan = plansArray.FirstOrDefault() ?? new DashboardModel.Plan();
+            var plan = planList.FirstOrDefault() ?? new DashboardModel.Plan();
             SetUserIdAnalyticsUserProperty(plan);
             SetBrandAnalyticsUserProperty(plan);
             SetBiometricsStateAnalyticsUserProperty();
@@ -648,8 +648,8 @@ namespace Shared.Source.App.Login
       // are not BaseException, or that carry another error type, get the generic alert.
       switch ((e as BaseException)?.ErrorType)
       {
-        case NetworkException.ExceptionType networkException:
-          switch (networkException)
+        case NetworkException.ExceptionType networkError:
+          switch (networkError)
           {
             case NetworkException.ExceptionType.NoNetworkConnection:
             // A certificate-pinning failure is shown to the user as a lost connection.
@@ -668,8 +668,8 @@ namespace Shared.Source.App.Login
           }
 
           break;
-        case AuthException.ExceptionType authException:
-          switch (authException)
+        case AuthException.ExceptionType authError:
+          switch (authError)
           {
             case AuthException.ExceptionType.InvalidUsernameOrPassword:
               viewData = new LoginAlertViewData(LoginAlertViewData.LoginErrorType.BadUsernamePassword,
@@ -711,8 +711,8 @@ namespace Shared.Source.App.Login
       if (!(ex is MaintenanceWindowException maintenanceWindowException))
         return null;
 
-      var cultureInfo = CultureHelper.GetDisplayLanguage();
-      var message = cultureInfo switch
+      var displayLanguage = CultureHelper.GetDisplayLanguage();
+      var message = displayLanguage switch
       {
         DisplayLanguage.Spanish => maintenanceWindowException.MessageEs,
         _ => maintenanceWindowException.MessageEn,
@@ -755,11 +755,11 @@ namespace Shared.Source.App.Login
     private void OnDeepLinkReceived(IDeepLinkData deepLinkData)
     {
       // Any other kind of deep link is ignored by this screen.
-      if (!(deepLinkData is LoginDeepLinkData l))
+      if (!(deepLinkData is LoginDeepLinkData loginDeepLinkData))
         return;
 
       // A null username in the link clears the field.
-      _username = l.Username?.Trim();
+      _username = loginDeepLinkData.Username?.Trim();
       _usernameValue.OnNext(_username);
     }
 

@@ -109,17 +109,17 @@ namespace Shared.Source.GraphQL.AppModels
             var newTopCategories = new List<TopCategory>();
             List<SubCategory> otherTopCategorySubCategories = new List<SubCategory>();
             decimal otherTopCategoryTotalBalance = 0.0M;
-            foreach (TopCategory it in data.CurrentInvestments)
+            foreach (TopCategory topCategory in data.CurrentInvestments)
             {
-                if (it.Category != AssetTopCategory.Other)
+                if (topCategory.Category != AssetTopCategory.Other)
                 {
-                    newTopCategories.Add(it);
+                    newTopCategories.Add(topCategory);
                     continue;
                 }
 
-                otherTopCategoryTotalBalance += it.Balance;
+                otherTopCategoryTotalBalance += topCategory.Balance;
 
-                otherTopCategorySubCategories.AddRange(it.SubCategories);
+                otherTopCategorySubCategories.AddRange(topCategory.SubCategories);
             }
 
             data.CurrentInvestments = newTopCategories;

@@ -29,7 +29,7 @@ namespace Shared.Source.GraphQL.AppModels
 
         private static Plan FromApiData(Employee apiData)
         {
-            var returnValue =new Plan
+            return new Plan
             {
                 IId = apiData.IId,
                 AvailableInvestmentsPerformanceDisclaimers
@@ -41,7 +41,6 @@ namespace Shared.Source.GraphQL.AppModels
                         .Select(FromApiData)
                         .ToListOrEmpty(),
             };
-            return returnValue;
         }
 
         private static InvestmentsByTopCategory FromApiData(

@@ -315,7 +315,7 @@ namespace Shared.Source.App.AssetAllocation.AllFundsList
 
         public static string MapApiDataToSubCategoryName(SubAssetCategory apiData)
         {
-            var category = apiData switch
+            return apiData switch
             {
                 SubAssetCategory.Annuity => Shared.Resources.Localization.LocalizedStrings.AssetAllocation_SubCategory_Annuity,
                 SubAssetCategory.Brokerageaccount => Shared.Resources.Localization.LocalizedStrings.AssetAllocation_SubCategory_BrokerageAccount,
@@ -339,8 +339,6 @@ namespace Shared.Source.App.AssetAllocation.AllFundsList
                 SubAssetCategory.Usstock => Shared.Resources.Localization.LocalizedStrings.AssetAllocation_SubCategory_USStock,
                 _ => apiData.ToString()
             };
-
-            return category;
         }
 
         /// <summary>
@@ -349,15 +347,13 @@ namespace Shared.Source.App.AssetAllocation.AllFundsList
         /// </summary>
         public static MorningStarFilter GetMorningStarFilterRatingsBySelection(MorningStarFilterSelection selection, bool includeUnrated)
         {
-          var newFilter = new MorningStarFilter()
+          return new MorningStarFilter()
           {
             Type = selection,
             IncludeUnrated = includeUnrated,
             FilterRatings = GetRatingsBySelection(selection, includeUnrated),
             FilterRatingValues = GetRatingValuesBySelection(selection, includeUnrated)
           };
-
-          return newFilter;
         }
 
         /// <summary>

@@ -11,13 +11,13 @@ namespace Shared.Source.App.AssetAllocation.AllFundsList
         public static string DisclosureLinkLocalization => LocalizedStrings.All_Funds_Disclosures;
         public static string DisclosureLinkAccessibility => AccessibilityStrings.All_Funds_Disclosures_Button;
 
-        public Action _onLink1PressedAction;
+        public Action _onLinkPressedAction;
         /// <summary>
         /// Pressing does nothing while no action is set, since the invoke is null-conditional.
         /// </summary>
         public void OnLinkPressed()
 		{
-            _onLink1PressedAction?.Invoke();
+            _onLinkPressedAction?.Invoke();
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace Shared.Source.App.AssetAllocation.AllFundsList
         /// </summary>
         public DisclosureLinkRow(Action linkPressed)
 		{
-            _onLink1PressedAction = linkPressed;
+            _onLinkPressedAction = linkPressed;
         }
     }
 }

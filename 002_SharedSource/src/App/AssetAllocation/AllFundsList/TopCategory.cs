@@ -37,8 +37,7 @@ namespace Shared.Source.App.AssetAllocation.AllFundsList
         {
             get
             {
-                var hasInvestments = InvestmentCount > 0;
-                return hasInvestments;
+                return InvestmentCount > 0;
             }
         }
 

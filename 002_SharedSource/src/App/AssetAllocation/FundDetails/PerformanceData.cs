@@ -4,12 +4,12 @@ using Shared.Source.Util;
 namespace Shared.Source.App.AssetAllocation.FundDetails
 {
 	/// <summary>
-	/// The performance section: tab 1 holds the quarter-end returns, tab 2 the month-end returns.
+	/// The performance section: one tab holds the quarter-end returns, the other the month-end returns.
 	/// </summary>
 	public class PerformanceData : IFundDetailsListItem
 	{
-		public List<IPerformanceItem> Tab1PerformanceItems;
-		public List<IPerformanceItem> Tab2PerformanceItems;
+		public List<IPerformanceItem> QuarterPerformanceItems;
+		public List<IPerformanceItem> MonthPerformanceItems;
 
 		public interface IPerformanceItem
 		{

@@ -67,9 +67,9 @@ namespace Shared.Source.App.AssetAllocation.AllFundsList.Filter
 
         public CategoryFilter GetCategoryFilterByType(AllInvestmentsModel.AssetTopCategory type)
         {
-	        var temp = FilterList.FirstOrDefault(x => (x is CategoryFilter) && ((CategoryFilter)x).Type == type);
+	        var categoryFilter = FilterList.FirstOrDefault(x => (x is CategoryFilter) && ((CategoryFilter)x).Type == type);
 	        // Returns null when no filter exists for the category.
-	        return temp is CategoryFilter ? (CategoryFilter) temp : null;
+	        return categoryFilter is CategoryFilter ? (CategoryFilter) categoryFilter : null;
         }
 
         /// <summary>
