@@ -371,8 +371,8 @@ namespace AndroidApp.Source.App
 
             // Hides the fragment being covered from accessibility services so focus cannot reach
             // views under the new one.
-            var backstackTop = SupportFragmentManager.BackStackEntryCount;
-            var prevFragment = SupportFragmentManager.Fragments.ElementAtOrDefault(backstackTop - 1);
+            var backstackCount = SupportFragmentManager.BackStackEntryCount;
+            var prevFragment = SupportFragmentManager.Fragments.ElementAtOrDefault(backstackCount - 1);
             prevFragment?.View?.Let(it => it.ImportantForAccessibility = ImportantForAccessibility.NoHideDescendants);
 
             var transaction = SupportFragmentManager.BeginTransaction();

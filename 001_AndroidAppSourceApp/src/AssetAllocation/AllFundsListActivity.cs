@@ -56,11 +56,11 @@ namespace AndroidApp.Source.App.AssetAllocation
         AppCompatRadioButton anyStarRating;
         SwitchCompat unratedFundsToggle;
 
-        SwitchCompat balancedInfoToggle;
-        SwitchCompat stockInfoToggle;
-        SwitchCompat bondInfoToggle;
-        SwitchCompat capitalInfoToggle;
-        SwitchCompat otherInfoToggle;
+        SwitchCompat balancedCategoryToggle;
+        SwitchCompat stockCategoryToggle;
+        SwitchCompat bondCategoryToggle;
+        SwitchCompat capitalPreservationCategoryToggle;
+        SwitchCompat otherCategoryToggle;
         NestedScrollView filterScrollview;
         View dialogView;
 
@@ -371,7 +371,7 @@ namespace AndroidApp.Source.App.AssetAllocation
         /// the list, so an empty list hides all three. Each chip is also unchecked so it never
         /// appears selected, and it shows a close icon because tapping it removes that filter.
         /// </summary>
-        private void UpdateFilterChipsCollection(System.Collections.Generic.List<Shared.Source.App.AssetAllocation.AllFundsList.Filter.IFilterChip> filterChips)
+        private void UpdateFilterChipsCollection(System.Collections.Generic.List<IFilterChip> filterChips)
         {
             categoryFilterButton.Visibility = ViewStates.Gone;
             morningStarFilterButton.Visibility = ViewStates.Gone;
@@ -498,8 +498,7 @@ namespace AndroidApp.Source.App.AssetAllocation
             {
                 case NavigationDestinations.InvestmentsDetail:
                     if (!(navEvent.Extra is string fundId)) { return; }
-                    var i = FundDetailsActivity.GetIntent(fundId);
-                    this.NavToSlideUpActivity(i);
+                    this.NavToSlideUpActivity(FundDetailsActivity.GetIntent(fundId));
                     break;
                 case NavigationDestinations.AppointmentsSecureMessaging:
                     BaseNavBarActivity.Navigate(this, NavigationDestinations.AppointmentsSecureMessaging);
@@ -557,17 +556,17 @@ namespace AndroidApp.Source.App.AssetAllocation
         void ShowFilterBottomSheet()
         {
             _viewModel.FilterViewModel.ViewDidShow();
-            balancedInfoToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Balanced).FilterOn;
-            stockInfoToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Stock).FilterOn;
-            bondInfoToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Bond).FilterOn;
-            capitalInfoToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Capitalpreservation).FilterOn;
-            otherInfoToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Other).FilterOn;
+            balancedCategoryToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Balanced).FilterOn;
+            stockCategoryToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Stock).FilterOn;
+            bondCategoryToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Bond).FilterOn;
+            capitalPreservationCategoryToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Capitalpreservation).FilterOn;
+            otherCategoryToggle.Checked = _viewModel.FilterViewModel.GetCategoryFilterByType(AssetTopCategory.Other).FilterOn;
 
-            balancedInfoToggle.ContentDescription = GetCategoryAccessibility(LocalizedStrings.AssetAllocation_TopCategory_Long_Balanced);
-            stockInfoToggle.ContentDescription = GetCategoryAccessibility(LocalizedStrings.AssetAllocation_TopCategory_Long_Stock);
-            bondInfoToggle.ContentDescription = GetCategoryAccessibility(LocalizedStrings.AssetAllocation_TopCategory_Long_Bond);
-            capitalInfoToggle.ContentDescription = GetCategoryAccessibility(LocalizedStrings.AssetAllocation_TopCategory_Long_CapPres);
-            otherInfoToggle.ContentDescription = GetCategoryAccessibility(LocalizedStrings.AssetAllocation_TopCategory_Long_Other);
+            balancedCategoryToggle.ContentDescription = GetCategoryAccessibility(LocalizedStrings.AssetAllocation_TopCategory_Long_Balanced);
+            stockCategoryToggle.ContentDescription = GetCategoryAccessibility(LocalizedStrings.AssetAllocation_TopCategory_Long_Stock);
+            bondCategoryToggle.ContentDescription = GetCategoryAccessibility(LocalizedStrings.AssetAllocation_TopCategory_Long_Bond);
+            capitalPreservationCategoryToggle.ContentDescription = GetCategoryAccessibility(LocalizedStrings.AssetAllocation_TopCategory_Long_CapPres);
+            otherCategoryToggle.ContentDescription = GetCategoryAccessibility(LocalizedStrings.AssetAllocation_TopCategory_Long_Other);
 
             unratedFundsToggle.Checked = _viewModel.FilterViewModel.GetMorningStarFilter().IncludeUnrated;
 
@@ -621,7 +620,7 @@ namespace AndroidApp.Source.App.AssetAllocation
             twoStarRating = dialogView.FindViewById<AppCompatRadioButton>(Resource.Id.starRating2);
             anyStarRating = dialogView.FindViewById<AppCompatRadioButton>(Resource.Id.starRatingAny);
 
-            fiveStarRating.SetOnClickListener(new ViewClickListener(Rating5OnClick));
+            fiveStarRating.SetOnClickListener(new ViewClickListener(FiveStarRatingOnClick));
             fourStarRating.SetOnClickListener(new ViewClickListener(FourStarRatingOnClick));
             threeStarRating.SetOnClickListener(new ViewClickListener(ThreeStarRatingOnClick));
             twoStarRating.SetOnClickListener(new ViewClickListener(TwoStarRatingOnClick));
@@ -674,7 +673,7 @@ namespace AndroidApp.Source.App.AssetAllocation
             SelectMorningStarRating(MorningStarFilterSelection.FourStarsAndUp);
         }
 
-        void Rating5OnClick()
+        void FiveStarRatingOnClick()
         {
             SelectMorningStarRating(MorningStarFilterSelection.FiveStars);
         }
@@ -682,35 +681,35 @@ namespace AndroidApp.Source.App.AssetAllocation
         void SetupFundCategorySection(View dialogView)
         {
             // Balanced Category Section
-            var balancedCategorySectionHeader = dialogView.FindViewById<AppCompatTextView>(Resource.Id.fundCategorySectionHeader);
+            var categorySectionHeader = dialogView.FindViewById<AppCompatTextView>(Resource.Id.fundCategorySectionHeader);
 
             var balancedCategory = dialogView.FindViewById<AppCompatTextView>(Resource.Id.balancedCategoryFilterTitle);
             var balancedInfoLink = dialogView.FindViewById<AppCompatTextView>(Resource.Id.balancedCategoryTitleClickableLink);
-            balancedInfoToggle = dialogView.FindViewById<SwitchCompat>(Resource.Id.balancedCategoryFilterToggle);
+            balancedCategoryToggle = dialogView.FindViewById<SwitchCompat>(Resource.Id.balancedCategoryFilterToggle);
 
             // Stock Category Section
             var stockCategory = dialogView.FindViewById<AppCompatTextView>(Resource.Id.stockCategoryFilterTitle);
             var stockInfoLink = dialogView.FindViewById<AppCompatTextView>(Resource.Id.stockCategoryTitleClickableLink);
-            stockInfoToggle = dialogView.FindViewById<SwitchCompat>(Resource.Id.stockCategoryFilterToggle);
+            stockCategoryToggle = dialogView.FindViewById<SwitchCompat>(Resource.Id.stockCategoryFilterToggle);
 
             // Bond Category Section
             var bondCategory = dialogView.FindViewById<AppCompatTextView>(Resource.Id.bondCategoryFilterTitle);
             var bondInfoLink = dialogView.FindViewById<AppCompatTextView>(Resource.Id.bondCategoryTitleClickableLink);
-            bondInfoToggle = dialogView.FindViewById<SwitchCompat>(Resource.Id.bondCategoryFilterToggle);
+            bondCategoryToggle = dialogView.FindViewById<SwitchCompat>(Resource.Id.bondCategoryFilterToggle);
 
             // Capital Preservation Category Section
             var capitalPreservationCategory = dialogView.FindViewById<AppCompatTextView>(Resource.Id.capitalPreservationCategoryFilterTitle);
             var capitalPreservationInfoLink = dialogView.FindViewById<AppCompatTextView>(Resource.Id.capitalPreservationCategoryTitleClickableLink);
-            capitalInfoToggle = dialogView.FindViewById<SwitchCompat>(Resource.Id.capitalPreservationCategoryFilterToggle);
+            capitalPreservationCategoryToggle = dialogView.FindViewById<SwitchCompat>(Resource.Id.capitalPreservationCategoryFilterToggle);
 
             // other Category Section
             var otherCategory = dialogView.FindViewById<AppCompatTextView>(Resource.Id.otherCategoryFilterTitle);
             var otherInfoLink = dialogView.FindViewById<AppCompatTextView>(Resource.Id.otherCategoryTitleClickableLink);
-            otherInfoToggle = dialogView.FindViewById<SwitchCompat>(Resource.Id.otherCategoryFilterToggle);
+            otherCategoryToggle = dialogView.FindViewById<SwitchCompat>(Resource.Id.otherCategoryFilterToggle);
 
             //section header
-            balancedCategorySectionHeader.Text = InvestmentListFilterViewModel.CategorySectionHeaderText;
-            balancedCategorySectionHeader.ContentDescription = InvestmentListFilterViewModel.CategoryHeadingAccessibility;
+            categorySectionHeader.Text = InvestmentListFilterViewModel.CategorySectionHeaderText;
+            categorySectionHeader.ContentDescription = InvestmentListFilterViewModel.CategoryHeadingAccessibility;
 
             //balanced
             balancedCategory.Text = InvestmentListFilterViewModel.BalancedCategoryFilterTitle;
@@ -821,11 +820,11 @@ namespace AndroidApp.Source.App.AssetAllocation
         void SubmitFilterSelections()
         {
 
-            _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Balanced, balancedInfoToggle.Checked);
-            _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Stock, stockInfoToggle.Checked);
-            _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Bond, bondInfoToggle.Checked);
-            _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Capitalpreservation, capitalInfoToggle.Checked);
-            _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Other, otherInfoToggle.Checked);
+            _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Balanced, balancedCategoryToggle.Checked);
+            _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Stock, stockCategoryToggle.Checked);
+            _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Bond, bondCategoryToggle.Checked);
+            _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Capitalpreservation, capitalPreservationCategoryToggle.Checked);
+            _viewModel.FilterViewModel.ApplyCategoryFilterSelection(AssetTopCategory.Other, otherCategoryToggle.Checked);
 
             _viewModel.FilterViewModel.HandleMorningStarFilterSelection(currentMorningStarSelection, unratedFundsToggle.Checked);
         }

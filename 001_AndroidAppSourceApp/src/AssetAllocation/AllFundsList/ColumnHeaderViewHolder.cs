@@ -146,7 +146,7 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
 
         private static Header GetHeaderViews(View itemView)
         {
-            var headerViews = new Header
+            return new Header
             {
                 HeaderItem = itemView,
                 SelectedBackground = itemView.FindViewById(Resource.Id.all_funds_column_click_background),
@@ -154,8 +154,6 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
                 UpChevron = itemView.FindViewById(Resource.Id.all_funds_column_up_chevron),
                 DownChevron = itemView.FindViewById(Resource.Id.all_funds_column_down_chevron)
             };
-
-            return headerViews;
         }
 
         /// <summary>

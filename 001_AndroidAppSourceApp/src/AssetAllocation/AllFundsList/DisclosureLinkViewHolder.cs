@@ -12,7 +12,7 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
     /// </summary>
     public class DisclosureLinkViewHolder : RecyclerView.ViewHolder
     {
-        private readonly AppCompatButton _disclosures_link_button;
+        private readonly AppCompatButton _disclosuresLinkButton;
 
         public static DisclosureLinkViewHolder Inflate(ViewGroup parent)
         {
@@ -26,7 +26,7 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
 
         private DisclosureLinkViewHolder(View itemView) : base(itemView)
         {
-            _disclosures_link_button = itemView.FindViewById<AppCompatButton>(Resource.Id.all_funds_list_disclosure_link_button);
+            _disclosuresLinkButton = itemView.FindViewById<AppCompatButton>(Resource.Id.all_funds_list_disclosure_link_button);
         }
 
         public void BindToItemData(IAllFundsListItem data)
@@ -35,9 +35,9 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
 
             // Text and accessibility label are static on DisclosureLinkRow; only the click handler
             // comes from the bound item.
-            _disclosures_link_button.Text = DisclosureLinkRow.DisclosureLinkLocalization;
-            _disclosures_link_button.ContentDescription = DisclosureLinkRow.DisclosureLinkAccessibility;
-            _disclosures_link_button.SetOnClickListener(new ViewClickListener(disclosures.OnLinkPressed));
+            _disclosuresLinkButton.Text = DisclosureLinkRow.DisclosureLinkLocalization;
+            _disclosuresLinkButton.ContentDescription = DisclosureLinkRow.DisclosureLinkAccessibility;
+            _disclosuresLinkButton.SetOnClickListener(new ViewClickListener(disclosures.OnLinkPressed));
         }
     }
 }

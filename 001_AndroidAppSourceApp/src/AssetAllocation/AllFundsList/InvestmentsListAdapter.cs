@@ -75,8 +75,8 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
             var newList = new List<IAllFundsListItem>();
             for (var i = 0; i < items.ItemCount(); i++)
             {
-                var topCategory = items.ItemAtIndex(i);
-                if (topCategory is TopCategory category)
+                var item = items.ItemAtIndex(i);
+                if (item is TopCategory category)
                 {
                     // The == true comparison treats null SubCategories the same as having no
                     // investments.
