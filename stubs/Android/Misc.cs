@@ -125,12 +125,12 @@ namespace Android.Text
 	{
 		public static ISpanned FromHtml(string source)
 		{
-			const RegexOptions ignoreCase = RegexOptions.IgnoreCase | RegexOptions.Singleline;
-			var text = Regex.Replace(source ?? "", @"<(style|script)\b.*?</\1>", "", ignoreCase);
+			const RegexOptions options = RegexOptions.IgnoreCase | RegexOptions.Singleline;
+			var text = Regex.Replace(source ?? "", @"<(style|script)\b.*?</\1>", "", options);
 			text = Regex.Replace(text, @"\s+", " ");
-			text = Regex.Replace(text, @"<br\s*/?>", "\n", ignoreCase);
-			text = Regex.Replace(text, @"</(p|div|h[1-6]|ul|ol)>", "\n\n", ignoreCase);
-			text = Regex.Replace(text, @"<li\b[^>]*>", "\n• ", ignoreCase);
+			text = Regex.Replace(text, @"<br\s*/?>", "\n", options);
+			text = Regex.Replace(text, @"</(p|div|h[1-6]|ul|ol)>", "\n\n", options);
+			text = Regex.Replace(text, @"<li\b[^>]*>", "\n• ", options);
 			text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", ""));
 			text = Regex.Replace(Regex.Replace(text, " *\n *", "\n"), "\n{3,}", "\n\n");
 			return new SpannableString(text.Trim());

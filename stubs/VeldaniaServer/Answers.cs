@@ -20,7 +20,7 @@ internal sealed class Answers(PlanData data, Account account)
 		fundDisclaimer = it.Plan.FundDisclaimer,
 	}));
 
-	public object? AllInvestments(long? planId) => Membership(planId) is var (membership, plan) ? Nodes([new
+	public object? AllInvestments(long? planId) => Membership(planId) is var (_, plan) ? Nodes([new
 	{
 		iId = plan.IId,
 		investmentOptions = new

@@ -69,10 +69,10 @@ namespace AndroidApp.Tests
 			void AssertOnTab<TFragment>(string label)
 			{
 				Assert.IsType<TFragment>(host.SupportFragmentManager.Fragments.Last());
-				foreach (var it in new[] { "dashboard_label", "investments_label", "planning_label" })
+				foreach (var labelId in new[] { "dashboard_label", "investments_label", "planning_label" })
 				{
-					var colour = host.GetColor(it == label ? Resource.Color.primaryTextColor : Resource.Color.inactiveColor);
-					Assert.Equal(colour, ((TextView)_device.Engine.FindViews(it).Single()).CurrentTextColor);
+					var colour = host.GetColor(labelId == label ? Resource.Color.primaryTextColor : Resource.Color.inactiveColor);
+					Assert.Equal(colour, ((TextView)_device.Engine.FindViews(labelId).Single()).CurrentTextColor);
 				}
 			}
 
